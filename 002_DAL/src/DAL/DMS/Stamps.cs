@@ -1,0 +1,230 @@
+using System;
+using System.Data.OracleClient;
+using System.Data;
+using MIBERA.Workflow.Configuration;
+
+namespace Mibera.WorkFlow.DAL.DMS
+{
+    public class Stamps
+    {
+        private string _ConnectionString = DatabaseConfig.WorkflowDBConnectionString;
+        #region Private Member
+        private OracleConnection _conConnection;
+        private OracleCommand _cmdCommand;
+        private OracleDataAdapter _dataAdapter;
+        #endregion
+
+        #region Public Methods
+        public void GetStamps(DataTable dt, string EmpID)
+        {
+            _conConnection = new OracleConnection();
+            _cmdCommand = new OracleCommand();
+            _dataAdapter = new OracleDataAdapter();
+
+            _conConnection.ConnectionString = this._ConnectionString;
+            _cmdCommand.Connection = _conConnection;
+            _cmdCommand.CommandType = CommandType.StoredProcedure;
+
+            if (WebsiteConfig.HRIntegrated)
+            {
+                _cmdCommand.CommandText = "PKG_FORM.dbp_GetStamps";
+
+                OracleParameter RqstParam = new OracleParameter("P_EMP_ID", OracleType.Number);
+                RqstParam.Direction = ParameterDirection.Input;
+                RqstParam.Value = Convert.ToInt32(EmpID);
+                _cmdCommand.Parameters.Add(RqstParam);
+            }
+            else 
+            {
+                _cmdCommand.CommandText = "PKG_FORM.dbp_GetStamps_CORE";
+
+                OracleParameter RqstParam = new OracleParameter("P_username", OracleType.VarChar);
+                RqstParam.Direction = ParameterDirection.Input;
+                RqstParam.Value = EmpID;
+                _cmdCommand.Parameters.Add(RqstParam);
+            }
+            OracleParameter UserQuery = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            UserQuery.Direction = ParameterDirection.Output;
+            UserQuery.Value = null;
+            _cmdCommand.Parameters.Add(UserQuery);
+
+            _dataAdapter.SelectCommand = _cmdCommand;
+            _dataAdapter.Fill(dt);
+        }
+
+        public void InsertStamp(string stampName, string stampPath, string empID)
+        {
+            _conConnection = new OracleConnection();
+            _cmdCommand = new OracleCommand();
+
+            _conConnection.ConnectionString = this._ConnectionString;
+            _cmdCommand.Connection = _conConnection;
+            _cmdCommand.CommandType = CommandType.StoredProcedure;
+            if (WebsiteConfig.HRIntegrated)
+            {
+                _cmdCommand.CommandText = "PKG_FORM.dbp_InsertStamp";
+
+                OracleParameter RqstParam = new OracleParameter("P_empID", OracleType.Number);
+                RqstParam.Direction = ParameterDirection.Input;
+                RqstParam.Value = empID;
+                _cmdCommand.Parameters.Add(RqstParam);
+            }
+            else 
+            {
+                _cmdCommand.CommandText = "PKG_FORM.dbp_InsertStamp_core";
+
+                OracleParameter RqstParam = new OracleParameter("P_username", OracleType.VarChar);
+                RqstParam.Direction = ParameterDirection.Input;
+                RqstParam.Value = empID;
+                _cmdCommand.Parameters.Add(RqstParam);
+            }
+
+            OracleParameter nameParam = new OracleParameter("P_stampName", OracleType.VarChar);
+            nameParam.Direction = ParameterDirection.Input;
+            nameParam.Value = stampName;
+            _cmdCommand.Parameters.Add(nameParam);
+
+            OracleParameter pathParam = new OracleParameter("P_stampPath", OracleType.VarChar);
+            pathParam.Direction = ParameterDirection.Input;
+            pathParam.Value = stampPath;
+            _cmdCommand.Parameters.Add(pathParam);
+
+            _conConnection.Open();
+            _cmdCommand.ExecuteNonQuery();
+            _conConnection.Close();
+        }
+
+        public void GetStampInfo(DataTable dt, string serial)
+        {
+            _conConnection = new OracleConnection();
+            _cmdCommand = new OracleCommand();
+            _dataAdapter = new OracleDataAdapter();
+
+            _conConnection.ConnectionString = this._ConnectionString;
+            _cmdCommand.Connection = _conConnection;
+            _cmdCommand.CommandType = CommandType.StoredProcedure;
+            if (WebsiteConfig.HRIntegrated) 
+            {
+                _cmdCommand.CommandText = "PKG_FORM.dbp_GetStampInfo";
+            }
+            else
+            {
+                _cmdCommand.CommandText = "PKG_FORM.dbp_GetStampInfo_core";
+            }
+
+
+            OracleParameter serialParam = new OracleParameter("P_serial", OracleType.VarChar);
+            serialParam.Direction = ParameterDirection.Input;
+            serialParam.Value = serial;
+            _cmdCommand.Parameters.Add(serialParam);
+
+            OracleParameter UserQuery = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            UserQuery.Direction = ParameterDirection.Output;
+            UserQuery.Value = null;
+            _cmdCommand.Parameters.Add(UserQuery);
+
+            _dataAdapter.SelectCommand = _cmdCommand;
+            _dataAdapter.Fill(dt);
+
+        }
+
+        #region Signature Section
+
+        public void UpdateStamp(string serial, string stampName)
+        {
+            _conConnection = new OracleConnection();
+            _cmdCommand = new OracleCommand();
+            _dataAdapter = new OracleDataAdapter();
+
+            _conConnection.ConnectionString = this._ConnectionString;
+            _cmdCommand.Connection = _conConnection;
+            _cmdCommand.CommandType = CommandType.StoredProcedure;
+            _cmdCommand.CommandText = "PKG_FORM.dbp_UpdateStamp";
+
+            OracleParameter serialParam = new OracleParameter("P_serial", OracleType.Number);
+            serialParam.Direction = ParameterDirection.Input;
+            serialParam.Value = serial;
+            _cmdCommand.Parameters.Add(serialParam);
+
+            OracleParameter nameParam = new OracleParameter("P_stampName", OracleType.VarChar);
+            nameParam.Direction = ParameterDirection.Input;
+            nameParam.Value = stampName;
+            _cmdCommand.Parameters.Add(nameParam);
+
+            _conConnection.Open();
+            _cmdCommand.ExecuteNonQuery();
+            _conConnection.Close();
+
+        }
+
+        public void DeleteStamp(string serial)
+        {
+            _conConnection = new OracleConnection();
+            _cmdCommand = new OracleCommand();
+            _dataAdapter = new OracleDataAdapter();
+
+            _conConnection.ConnectionString = this._ConnectionString;
+            _cmdCommand.Connection = _conConnection;
+            _cmdCommand.CommandType = CommandType.StoredProcedure;
+            _cmdCommand.CommandText = "PKG_FORM.dbp_DeleteStamp";
+
+            OracleParameter serialParam = new OracleParameter("P_serial", OracleType.Number);
+            serialParam.Direction = ParameterDirection.Input;
+            serialParam.Value = serial;
+            _cmdCommand.Parameters.Add(serialParam);
+
+            _conConnection.Open();
+            _cmdCommand.ExecuteNonQuery();
+            _conConnection.Close();
+
+        }
+
+        public void DeleteSignature(string employeeID)
+        {
+            _conConnection = new OracleConnection();
+            _cmdCommand = new OracleCommand();
+            _dataAdapter = new OracleDataAdapter();
+
+            _conConnection.ConnectionString = _ConnectionString;
+            _cmdCommand.Connection = _conConnection;
+            _cmdCommand.CommandType = CommandType.StoredProcedure;
+            if (WebsiteConfig.HRIntegrated)
+            {
+                _cmdCommand.CommandText = "PKG_DMS.dbp_DeleteSignature";
+
+                OracleParameter RqstParam = new OracleParameter("P_EmployeeID", OracleType.Number);
+                RqstParam.Direction = ParameterDirection.Input;
+                RqstParam.Value = employeeID;
+                _cmdCommand.Parameters.Add(RqstParam);
+            }
+            else 
+            {
+                _cmdCommand.CommandText = "PKG_DMS.dbp_DeleteSignature_core";
+
+                OracleParameter RqstParam = new OracleParameter("P_USERNAME", OracleType.VarChar);
+                RqstParam.Direction = ParameterDirection.Input;
+                RqstParam.Value = employeeID;
+                _cmdCommand.Parameters.Add(RqstParam);
+            }
+
+
+            try
+            {
+                _conConnection.Open();
+                _cmdCommand.ExecuteNonQuery();
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+            finally
+            {
+                _conConnection.Close();
+            }
+        }
+        #endregion
+        #endregion
+    }
+
+
+}
