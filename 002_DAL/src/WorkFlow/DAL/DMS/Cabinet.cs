@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.OracleClient;
 using System.Collections;
 using MIBERA.Workflow.Configuration;
-using Mibera.WorkFlow.DAL.MapsServices;
 using System.IO;
 
 namespace Mibera.WorkFlow.DAL.DMS

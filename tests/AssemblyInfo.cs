@@ -1,0 +1,4 @@
+using Xunit;
+
+// The tests share one database and set static settings (WebsiteConfig.HRIntegrated ...): one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
