@@ -12,7 +12,7 @@ set -- $cluster
 port=${PGPORT:-$3}
 [ "$4" = online ] || pg_ctlcluster "$1" "$2" start
 
-admin() { runuser -u postgres -- psql -p "$port" -XqAt -v ON_ERROR_STOP=1 "$@"; }
+admin() { runuser -u postgres -- env -u PGHOST -u PGPASSWORD psql -U postgres -d postgres -p "$port" -XqAt -v ON_ERROR_STOP=1 "$@"; }
 [ "$(admin -c "SELECT 1 FROM pg_roles WHERE rolname = '$user'")" = 1 ] || admin -c "CREATE ROLE $user LOGIN PASSWORD '$password'"
 [ "$(admin -c "SELECT 1 FROM pg_database WHERE datname = '$db'")" = 1 ] || admin -c "CREATE DATABASE $db OWNER $user"
 
