@@ -237,7 +237,7 @@ namespace DAL.WMS
 			_conConnection.ConnectionString = _ConnectionString;
 			_cmdCommand.Connection = _conConnection;
 			_cmdCommand.CommandType = System.Data.CommandType.StoredProcedure;
-            _cmdCommand.CommandText = "PKG_WMS.DP_WAM_DOCUMENTS_SEARCH"; 
+            _cmdCommand.CommandText = "PKG_WMS.DP_WAM_DELIVERY_SEARCH"; 
 			#endregion
 
             #region oc_P_ORDERID
