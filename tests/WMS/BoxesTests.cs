@@ -84,5 +84,24 @@ namespace Tests.WMS
             _boxes.vBoxesCapacityDelete(-1, _batch);
             Assert.Empty(_boxes.dtBoxesCapacityGet(-1, _batch).Rows);
         }
+
+        [Fact]
+        public void BoxPutOnAShelfByAnOrderIsFoundByItsWarehouseAndLeavesTheDragList()
+        {
+            int[] place = WareHouseTests.NewShelf(_batch), other = WareHouseTests.NewShelf(_batch + "O");
+            _boxes.vBoxesInsert(_batch, 1, _batch, DateTime.Now, "tester", 1);
+            int id = Convert.ToInt32(Batch().Single()["ID"]);
+            Assert.Contains(_boxes.dtBoxesDragGetAll().Rows.Cast<DataRow>(), r => Convert.ToInt32(r["ID"]) == id);
+
+            DAL.WMS.ArchivingOrders orders = new DAL.WMS.ArchivingOrders();
+            int order = orders.ArchivingOrdersInsert(_batch, DateTime.Today, "tester", null, 1, place[0], DateTime.Now);
+            orders.ArchivingOrdersDetailsInsert(order, null, null, id, "tester", DateTime.Now);
+            orders.vPutOrderBoxInShelve("tester", order, id, place[2]);
+
+            DataRow found = _boxes.dtBoxesSearch(_batch, -1, place[0]).Rows.Cast<DataRow>().Single();
+            Assert.Equal(id, Convert.ToInt32(found["ID"]));
+            Assert.Empty(_boxes.dtBoxesSearch(_batch, -1, other[0]).Rows);
+            Assert.DoesNotContain(_boxes.dtBoxesDragGetAll().Rows.Cast<DataRow>(), r => Convert.ToInt32(r["ID"]) == id);
+        }
     }
 }
