@@ -238,7 +238,12 @@ namespace System.Data.OracleClient
         }
 
         public new OracleDataReader ExecuteReader() { return ExecuteReader(CommandBehavior.Default); }
-        public new OracleDataReader ExecuteReader(CommandBehavior behavior) { return new OracleDataReader(Build().ExecuteReader(behavior)); }
+        public new OracleDataReader ExecuteReader(CommandBehavior behavior)
+        {
+            NpgsqlDataReader reader = Build().ExecuteReader(behavior);
+            if (!_parameters.Items.Any(p => p.IsCursor)) SetOutputs(reader); // no cursor: the one row holds the outputs
+            return new OracleDataReader(reader);
+        }
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) { return ExecuteReader(behavior); }
     }
 
