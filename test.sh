@@ -1,11 +1,14 @@
 #!/usr/bin/env bash
 # Builds the three parts and runs every test under Mono against the loaded PostgreSQL database.
-# Installs what is missing first (Debian's mono-complete and postgresql), then starts PostgreSQL on 127.0.0.1.
+# Installs what is missing first (Debian's mono-complete and postgresql; lighttpd and mono-fastcgi-server4 for the
+# example page), then starts PostgreSQL on 127.0.0.1.
 set -euo pipefail
 cd "$(dirname "$0")"
 need=()
 command -v mono >/dev/null || need+=(mono-complete)
 command -v pg_ctlcluster >/dev/null || need+=(postgresql)
+command -v fastcgi-mono-server4 >/dev/null || need+=(mono-fastcgi-server4)
+[ -x /usr/sbin/lighttpd ] || need+=(lighttpd)
 if [ ${#need[@]} -gt 0 ]; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y "${need[@]}"
