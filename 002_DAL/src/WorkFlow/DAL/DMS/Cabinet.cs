@@ -1484,7 +1484,7 @@ namespace Mibera.WorkFlow.DAL.DMS
 
             OracleParameter oParam = new OracleParameter("P_segmentNo", OracleType.VarChar);
             oParam.Direction = ParameterDirection.Input;
-            oParam.Value = usrname;
+            oParam.Value = segmentNo;
             _cmdCommand.Parameters.Add(oParam);
 
             oParam = new OracleParameter("P_userID", OracleType.Number);
