@@ -27,6 +27,7 @@ CREATE TABLE IF NOT EXISTS wdm_attachments (
     file_path varchar(1000),
     file_name varchar(500),
     file_vpath varchar(1000),
+    locked_by varchar(100),      -- who has the attachment checked out (ProcessDocument.sql)
     source_name varchar(500)
 );
 
