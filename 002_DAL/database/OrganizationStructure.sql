@@ -1,6 +1,9 @@
 -- What 002_DAL/src/DAL/OrganizationStructure/OrganizationStructure.cs calls: charts and their node tree, positions,
 -- employees, and handing an employee's pending workflow tasks to a replacement.
 SET check_function_bodies = off;
+CREATE SCHEMA IF NOT EXISTS pkg_organizationstructure;
+CREATE SCHEMA IF NOT EXISTS workflow_document_pkg;
+CREATE SCHEMA IF NOT EXISTS workflow_document_pkg_core;
 
 -- The workflow tasks waiting for a user (the workflow engine adds them; the hand-over moves them to a replacement).
 CREATE TABLE IF NOT EXISTS wfl_tasks (
@@ -15,9 +18,6 @@ CREATE TABLE IF NOT EXISTS wfl_tasks (
     is_read numeric DEFAULT 0,
     creation_date timestamp DEFAULT now()
 );
-CREATE SCHEMA IF NOT EXISTS pkg_organizationstructure;
-CREATE SCHEMA IF NOT EXISTS workflow_document_pkg;
-CREATE SCHEMA IF NOT EXISTS workflow_document_pkg_core;
 
 -- The nodes of the organisation charts (hrs_charts, PopupAddChart.sql): a node without a parent (NULL or <= 0) is a
 -- root. A node may hold a branch, a department, a position and an employee (kept by id and by user name).
