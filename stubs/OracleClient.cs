@@ -242,7 +242,7 @@ namespace System.Data.OracleClient
         {
             NpgsqlDataReader reader = Build().ExecuteReader(behavior);
             if (!_parameters.Items.Any(p => p.IsCursor)) SetOutputs(reader); // no cursor: the one row holds the outputs
-            return new OracleDataReader(reader);
+            return new OracleDataReader(reader, Connection.Inner);
         }
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) { return ExecuteReader(behavior); }
     }
@@ -250,15 +250,20 @@ namespace System.Data.OracleClient
     public sealed class OracleDataReader : DbDataReader
     {
         private readonly NpgsqlDataReader _inner;
+        private readonly NpgsqlConnection _connection;
 
-        internal OracleDataReader(NpgsqlDataReader inner) { _inner = inner; }
+        // Npgsql hands the same reader object to the connection's next command: once this reader is closed, or its
+        // connection, it is over, and closing it again must not touch the next command's.
+        internal OracleDataReader(NpgsqlDataReader inner, NpgsqlConnection connection) { _inner = inner; _connection = connection; }
+        private bool _closed;
+        private bool Over { get { return _closed || _connection.State == ConnectionState.Closed; } }
 
         public override object this[int ordinal] { get { return _inner[ordinal]; } }
         public override object this[string name] { get { return _inner[name]; } }
         public override int Depth { get { return _inner.Depth; } }
         public override int FieldCount { get { return _inner.FieldCount; } }
         public override bool HasRows { get { return _inner.HasRows; } }
-        public override bool IsClosed { get { return _inner.IsClosed; } }
+        public override bool IsClosed { get { return Over || _inner.IsClosed; } }
         public override int RecordsAffected { get { return _inner.RecordsAffected; } }
         public override bool GetBoolean(int ordinal) { return _inner.GetBoolean(ordinal); }
         public override byte GetByte(int ordinal) { return _inner.GetByte(ordinal); }
@@ -285,8 +290,8 @@ namespace System.Data.OracleClient
         public override bool IsDBNull(int ordinal) { return _inner.IsDBNull(ordinal); }
         public override bool NextResult() { return _inner.NextResult(); }
         public override bool Read() { return _inner.Read(); }
-        public override void Close() { _inner.Close(); }
-        protected override void Dispose(bool disposing) { if (disposing) _inner.Dispose(); base.Dispose(disposing); }
+        public override void Close() { if (!Over) _inner.Close(); _closed = true; }
+        protected override void Dispose(bool disposing) { if (disposing) Close(); base.Dispose(disposing); }
     }
 
     public sealed class OracleDataAdapter : DbDataAdapter
