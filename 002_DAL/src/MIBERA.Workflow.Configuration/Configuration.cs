@@ -7,7 +7,12 @@ namespace MIBERA.Workflow.Configuration
     // Each member may be set, where a caller needs another value than the file's.
     internal static class Settings
     {
-        internal static string Text(string key) { return ConfigurationManager.AppSettings[key]; }
+        // The file itself: on Mono, once System.Web (HttpUtility) is used, ConfigurationManager.AppSettings reads a web
+        // configuration instead, which has none of these.
+        private static readonly KeyValueConfigurationCollection AppSettings = ConfigurationManager.OpenMappedExeConfiguration(
+            new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile },
+            ConfigurationUserLevel.None).AppSettings.Settings;
+        internal static string Text(string key) { return AppSettings[key]?.Value; }
         internal static bool Flag(string key) { return Convert.ToBoolean(Text(key)); }
         internal static int Number(string key) { return Convert.ToInt32(Text(key)); }
     }
