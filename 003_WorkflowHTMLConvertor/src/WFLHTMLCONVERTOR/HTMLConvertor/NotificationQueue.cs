@@ -120,7 +120,7 @@ namespace WFLHTMLCONVERTOR
                 SmtpClient client = new SmtpClient
                                         (MIBERA.Workflow.Configuration.MiberaMailMsg.SmtpHost);
                 client.DeliveryMethod = SmtpDeliveryMethod.Network;
-                client.UseDefaultCredentials = true;
+                client.UseDefaultCredentials = MIBERA.Workflow.Configuration.MiberaMailMsg.IsExchange;
 
                 //Action Links//
                 Boolean bIsListen = false, bIsAssign = false;
