@@ -1,11 +1,12 @@
 #!/usr/bin/env bash
 # Builds the three parts and runs every test under Mono against the loaded PostgreSQL database.
-# Installs what is missing first (Debian's mono-complete and postgresql), then starts PostgreSQL on 127.0.0.1.
+# Installs what is missing first (Debian's mono-complete, postgresql and python3), then starts PostgreSQL on 127.0.0.1.
 set -euo pipefail
 cd "$(dirname "$0")"
 need=()
 command -v mono >/dev/null || need+=(mono-complete)
 command -v pg_ctlcluster >/dev/null || need+=(postgresql)
+[ -x /usr/bin/python3 ] || need+=(python3)    # the service tests' stand-ins (smtpd, stubs/website.py)
 if [ ${#need[@]} -gt 0 ]; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y "${need[@]}"
