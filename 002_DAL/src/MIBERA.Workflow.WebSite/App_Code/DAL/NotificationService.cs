@@ -52,7 +52,7 @@ namespace Mibera.WorkFlow.DAL
         {
             using (OracleConnection oConnection = new OracleConnection(DatabaseConfig.WorkflowDBConnectionString))
             {
-                using (OracleCommand oCommand = new OracleCommand("WORKFLOW_MONITORING_PKG.DBPRO_AddUserToken", oConnection))
+                using (OracleCommand oCommand = new OracleCommand("WORKFLOW_MONITORING_PKG.DBPRO_DisableUserTokens", oConnection))
                 {
                     oCommand.CommandType = CommandType.StoredProcedure;
 
@@ -74,7 +74,7 @@ namespace Mibera.WorkFlow.DAL
             DataTable oResult = new DataTable();
             using (OracleConnection oConnection = new OracleConnection(DatabaseConfig.WorkflowDBConnectionString))
             {
-                using (OracleCommand oCommand = new OracleCommand("WORKFLOW_MONITORING_PKG.DBPRO_DisableUserTokens", oConnection))
+                using (OracleCommand oCommand = new OracleCommand("WORKFLOW_MONITORING_PKG.DBPRO_GetUserTokens", oConnection))
                 {
                     oCommand.CommandType = CommandType.StoredProcedure;
 
