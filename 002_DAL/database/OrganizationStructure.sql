@@ -14,6 +14,7 @@ CREATE TABLE IF NOT EXISTS wfl_tasks (
     form_code varchar(100),
     user_name varchar(100),
     initiator varchar(100),
+    event_order numeric,         -- the activity's place in the workflow's run (GET_NEXT_EXECUTING_ACTIVITY)
     status numeric DEFAULT 0,
     is_read numeric DEFAULT 0,
     creation_date timestamp DEFAULT now()

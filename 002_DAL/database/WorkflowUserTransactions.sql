@@ -14,7 +14,8 @@ CREATE TABLE IF NOT EXISTS wfl_user_transactions (
     attachments varchar(4000),
     action_title varchar(300),
     lang varchar(10),
-    creation_date timestamp DEFAULT now()
+    creation_date timestamp DEFAULT now(),
+    is_persisted numeric DEFAULT 0   -- 1 once the workflow instance is persisted (DBP_Update_Trans_Persisted)
 );
 
 -- All actions on a workflow instance, oldest first.
@@ -32,6 +33,140 @@ $$;
 CREATE OR REPLACE FUNCTION dbpkg_userside.dbp_getworkflowdocuments_hr(p_workflow_id varchar DEFAULT NULL)
 RETURNS SETOF wfl_user_transactions LANGUAGE sql AS $$
     SELECT * FROM dbpkg_userside.dbp_getworkflowdocuments_core(p_workflow_id);
+$$;
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Recording actions, the user's sent workflows, send-back users; the workflow's runtime state (its tasks, wfl_tasks in
+-- OrganizationStructure.sql: status 0 = waiting), authorisation and a task's menu.
+CREATE SCHEMA IF NOT EXISTS workflow_document_pkg;
+CREATE SCHEMA IF NOT EXISTS workflow_document_pkg_core;
+
+-- P_Lang ('Eng' / 'Ar') is the language of the action title; the form without a title leaves it out.
+CREATE OR REPLACE FUNCTION dbpkg_userside.dbp_addtrans(p_wfl_instance_id varchar DEFAULT NULL,
+    p_wfl_instance_name varchar DEFAULT NULL, p_user_name varchar DEFAULT NULL, p_status numeric DEFAULT NULL,
+    p_comments varchar DEFAULT NULL, p_attachments varchar DEFAULT NULL, p_action_title varchar DEFAULT NULL,
+    p_lang varchar DEFAULT NULL, OUT p_id numeric) LANGUAGE sql AS $$
+    INSERT INTO wfl_user_transactions (wfl_instance_id, wfl_instance_name, user_name, status, comments, attachments,
+        action_title, lang)
+    VALUES (p_wfl_instance_id, p_wfl_instance_name, p_user_name, p_status, p_comments, p_attachments, p_action_title, p_lang)
+    RETURNING id;
+$$;
+
+CREATE OR REPLACE FUNCTION dbpkg_userside.dbp_update_trans_persisted(p_wfl_instance_id varchar DEFAULT NULL)
+RETURNS void LANGUAGE sql AS $$
+    UPDATE wfl_user_transactions SET is_persisted = 1 WHERE wfl_instance_id = p_wfl_instance_id;
+$$;
+
+CREATE OR REPLACE FUNCTION dbpkg_userside.dbp_deletewfltrans(p_id numeric DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    DELETE FROM wfl_user_transactions WHERE id = p_id;
+$$;
+
+-- The workflows the user acted on, each with the user's last action on it, newest first; the dates ('dd-mm-yyyy',
+-- both days included; NULL: open) bound the action's day.
+CREATE OR REPLACE FUNCTION dbpkg_userside.dbp_getsentworkflowdocuments(p_username varchar DEFAULT NULL,
+    p_fromdate varchar DEFAULT NULL, p_todate varchar DEFAULT NULL) RETURNS SETOF wfl_user_transactions LANGUAGE sql AS $$
+    SELECT * FROM (
+        SELECT DISTINCT ON (wfl_instance_id) * FROM wfl_user_transactions
+        WHERE upper(user_name) = upper(p_username)
+          AND (p_fromdate IS NULL OR creation_date >= to_date(p_fromdate, 'DD-MM-YYYY'))
+          AND (p_todate IS NULL OR creation_date < to_date(p_todate, 'DD-MM-YYYY') + 1)
+        ORDER BY wfl_instance_id, creation_date DESC, id DESC) last
+    ORDER BY creation_date DESC, id DESC;
+$$;
+
+-- The users a workflow can be sent back to: each one who acted on it, in the order of their first action, with the
+-- name (with P_HR_INTEGRATED = 1 the user may also be kept by the employee's HR id).
+CREATE OR REPLACE FUNCTION dbpkg_userside.dbp_get_all_send_back_users(p_workflow_id varchar DEFAULT NULL,
+    p_hr_integrated numeric DEFAULT NULL)
+RETURNS TABLE (user_name varchar, hrs_emp_id numeric, full_name varchar, creation_date timestamp) LANGUAGE sql AS $$
+    SELECT t.user_name, min(h.id), min(h.full_name), min(t.creation_date)
+    FROM wfl_user_transactions t
+    LEFT JOIN hrs_employees h ON upper(h.user_name) = upper(t.user_name) OR (p_hr_integrated = 1 AND h.id::text = t.user_name)
+    WHERE t.wfl_instance_id = p_workflow_id
+    GROUP BY t.user_name ORDER BY min(t.creation_date), min(t.id);
+$$;
+
+-- The workflow's current activity: its waiting tasks.
+CREATE OR REPLACE FUNCTION get_current_activity(p_document_workflow_id varchar DEFAULT NULL)
+RETURNS TABLE (id numeric, document_workflow_id varchar, activity_name varchar, user_name varchar, event_order numeric,
+    status numeric, is_read numeric, creation_date timestamp) LANGUAGE sql AS $$
+    SELECT t.id, t.document_workflow_id, t.activity_name, t.user_name, t.event_order, t.status, t.is_read, t.creation_date
+    FROM wfl_tasks t WHERE t.document_workflow_id = p_document_workflow_id AND t.status = 0 ORDER BY t.id;
+$$;
+
+-- The tasks of the workflow's activity P_QUALIFIED_NAME, with each user's status (0 waiting, else the action taken).
+CREATE OR REPLACE FUNCTION get_user_activity_status(p_document_workflow_id varchar DEFAULT NULL,
+    p_qualified_name varchar DEFAULT NULL)
+RETURNS TABLE (id numeric, document_workflow_id varchar, activity_name varchar, user_name varchar, event_order numeric,
+    status numeric, is_read numeric, creation_date timestamp) LANGUAGE sql AS $$
+    SELECT t.id, t.document_workflow_id, t.activity_name, t.user_name, t.event_order, t.status, t.is_read, t.creation_date
+    FROM wfl_tasks t WHERE t.document_workflow_id = p_document_workflow_id AND t.activity_name = p_qualified_name
+    ORDER BY t.id;
+$$;
+
+-- The tasks of the workflow's activity that runs next after event order P_EVENT_ORDER.
+CREATE OR REPLACE FUNCTION get_next_executing_activity(p_document_workflow_id varchar DEFAULT NULL,
+    p_event_order numeric DEFAULT NULL)
+RETURNS TABLE (id numeric, document_workflow_id varchar, activity_name varchar, user_name varchar, event_order numeric,
+    status numeric, is_read numeric, creation_date timestamp) LANGUAGE sql AS $$
+    SELECT t.id, t.document_workflow_id, t.activity_name, t.user_name, t.event_order, t.status, t.is_read, t.creation_date
+    FROM wfl_tasks t
+    WHERE t.document_workflow_id = p_document_workflow_id
+      AND t.event_order = (SELECT min(n.event_order) FROM wfl_tasks n
+          WHERE n.document_workflow_id = p_document_workflow_id AND n.event_order > p_event_order)
+    ORDER BY t.id;
+$$;
+
+-- Who did the workflow's last task (the latest one no longer waiting), with the employee (found by user name; the HR
+-- variant gives the employee's id too). The tasks are kept by user name in both modes.
+CREATE OR REPLACE FUNCTION workflow_document_pkg.get_task_last_user(p_document_workflow_id varchar DEFAULT NULL)
+RETURNS TABLE (user_name varchar, hrs_emp_id numeric, full_name varchar, activity_name varchar, status numeric)
+LANGUAGE sql AS $$
+    SELECT t.user_name, h.id, h.full_name, t.activity_name, t.status
+    FROM wfl_tasks t LEFT JOIN hrs_employees h ON upper(h.user_name) = upper(t.user_name)
+    WHERE t.document_workflow_id = p_document_workflow_id AND t.status <> 0
+    ORDER BY t.creation_date DESC, t.id DESC, h.id LIMIT 1;
+$$;
+
+CREATE OR REPLACE FUNCTION workflow_document_pkg_core.get_task_last_user(p_document_workflow_id varchar DEFAULT NULL)
+RETURNS TABLE (user_name varchar, full_name varchar, activity_name varchar, status numeric) LANGUAGE sql AS $$
+    SELECT u.user_name, u.full_name, u.activity_name, u.status
+    FROM workflow_document_pkg.get_task_last_user(p_document_workflow_id) u;
+$$;
+
+-- The user of the workflow's latest recorded action.
+CREATE OR REPLACE FUNCTION workflow_document_pkg.get_last_trans_user(p_workflow_id varchar DEFAULT NULL,
+    OUT p_user_name varchar) LANGUAGE sql AS $$
+    SELECT user_name FROM wfl_user_transactions WHERE wfl_instance_id = p_workflow_id
+    ORDER BY creation_date DESC, id DESC LIMIT 1;
+$$;
+
+CREATE OR REPLACE FUNCTION workflow_document_pkg_core.get_last_trans_user(p_workflow_id varchar DEFAULT NULL,
+    OUT p_user_name varchar) LANGUAGE sql AS $$
+    SELECT workflow_document_pkg.get_last_trans_user(p_workflow_id);
+$$;
+
+-- 1 when the workflow's activity P_ActivityName waits (a task of status 0) for the user, else 0: only then may the
+-- user take an action (P_Status) on it, with or without editing the form.
+CREATE OR REPLACE FUNCTION workflow_document_pkg.authorize_task_for_user(p_username varchar DEFAULT NULL,
+    p_workflowid varchar DEFAULT NULL, p_status varchar DEFAULT NULL, p_allowformedit numeric DEFAULT NULL,
+    p_activityname varchar DEFAULT NULL, OUT p_isauthorized numeric) LANGUAGE sql AS $$
+    SELECT count(*)::numeric FROM (SELECT 1 FROM wfl_tasks
+        WHERE document_workflow_id = p_workflowid AND activity_name = p_activityname
+          AND upper(user_name) = upper(p_username) AND status = 0 LIMIT 1) waiting;
+$$;
+
+-- The menu of the task's form (a form's id is its code).
+CREATE OR REPLACE FUNCTION workflow_document_pkg.getmenunamefromtaskid(p_task_id varchar DEFAULT NULL,
+    OUT p_wfl_menu_id numeric) LANGUAGE sql AS $$
+    SELECT f.menu_id FROM wfl_tasks t JOIN wfl_forms f ON f.id::text = t.form_code WHERE t.id::text = p_task_id;
+$$;
+
+-- The initiator's attachments and comment of the first execution go on the workflow's first recorded action.
+CREATE OR REPLACE FUNCTION workflow_document_pkg.add_attatchsandcmnt_first(p_workflowid varchar DEFAULT NULL,
+    p_attachmentfilesnames varchar DEFAULT NULL, p_usercomments varchar DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    UPDATE wfl_user_transactions SET attachments = p_attachmentfilesnames, comments = p_usercomments
+    WHERE id = (SELECT min(id) FROM wfl_user_transactions WHERE wfl_instance_id = p_workflowid);
 $$;
 
 -- ---------------------------------------------------------------------------------------------------------------------
