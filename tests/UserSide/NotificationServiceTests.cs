@@ -45,8 +45,8 @@ namespace Tests.UserSide
             Db.Execute("INSERT INTO wfl_tasks (document_workflow_id, user_name, initiator, status, is_read) VALUES "
                 + "('" + P + "1', '" + P + "', 'i', 0, 0), ('" + P + "2', '" + P + "', 'i', 0, 1), ('" + P + "3', '" + P + "', 'i', 1, 0), "
                 + "('" + P + "4', '" + P + "', 'i', 4, 0), ('" + P + "5', '" + P + "u', '" + P + "', 4, 1)");
-            Db.Execute("INSERT INTO wdm_mail_trans (mail_no, user_name, status) VALUES (1, '" + P + "', 2), (2, '" + P + "', 2), "
-                + "(3, '" + P + "', 1), (4, '" + P + "u', 2)");
+            Db.Execute("INSERT INTO wdm_mail_trans (mail_no, user_name, status) VALUES (-1, '" + P + "', 2), (-2, '" + P + "', 2), "
+                + "(-3, '" + P + "', 1), (-4, '" + P + "u', 2)");
             bool pause = WebsiteConfig.PauseTaskForInitiatorOnly;
             try
             {
