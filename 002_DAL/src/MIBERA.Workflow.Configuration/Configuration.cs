@@ -7,12 +7,12 @@ namespace MIBERA.Workflow.Configuration
     // Each member may be set, where a caller needs another value than the file's.
     internal static class Settings
     {
-        // The file itself: on Mono, once System.Web (HttpUtility) is used, ConfigurationManager.AppSettings reads a web
+        // The file itself: on Mono, once System.Web (HttpUtility) is used, ConfigurationManager reads a web
         // configuration instead, which has none of these.
-        private static readonly KeyValueConfigurationCollection AppSettings = ConfigurationManager.OpenMappedExeConfiguration(
+        internal static readonly System.Configuration.Configuration File = ConfigurationManager.OpenMappedExeConfiguration(
             new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile },
-            ConfigurationUserLevel.None).AppSettings.Settings;
-        internal static string Text(string key) { return AppSettings[key]?.Value; }
+            ConfigurationUserLevel.None);
+        internal static string Text(string key) { return File.AppSettings.Settings[key]?.Value; }
         internal static bool Flag(string key) { return Convert.ToBoolean(Text(key)); }
         internal static int Number(string key) { return Convert.ToInt32(Text(key)); }
     }
@@ -20,7 +20,7 @@ namespace MIBERA.Workflow.Configuration
     public static class DatabaseConfig
     {
         public static string WorkflowDBConnectionString { get; set; } =
-            ConfigurationManager.ConnectionStrings["WorkflowDBConnectionString"]?.ConnectionString;
+            Settings.File.ConnectionStrings.ConnectionStrings["WorkflowDBConnectionString"]?.ConnectionString;
     }
 
     public static class WebsiteConfig
