@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using MIBERA.Workflow.Configuration;
 using Mibera.WorkFlow.DAL.OrganizationalCharts;
 using Xunit;
 
@@ -27,15 +26,6 @@ namespace Tests.HR
 
         private static DataRow[] Rows(DataTable table) { return table.Rows.Cast<DataRow>().ToArray(); }
         private static int Int(object value) { return Convert.ToInt32(value); }
-
-        private static void InMode(bool hr, bool structure, Action action)
-        {
-            bool oldHr = WebsiteConfig.HRIntegrated, oldStructure = WebsiteConfig.HRStructure;
-            WebsiteConfig.HRIntegrated = hr;
-            WebsiteConfig.HRStructure = structure;
-            try { action(); }
-            finally { WebsiteConfig.HRIntegrated = oldHr; WebsiteConfig.HRStructure = oldStructure; }
-        }
 
         [Fact]
         public void PositionsWithAParentAreAddedFoundChangedAndDeletedWhenFree()
@@ -68,7 +58,7 @@ namespace Tests.HR
         public void AnEmployeeIsGivenPositionsMovedListedAndUnlinked()
         {
             int emp = Emp("a"), first = Position("clerk"), second = Position("head", first.ToString());
-            InMode(true, false, () =>
+            Mode.Run(true, false, () =>
             {
                 _hr.AddEmpPosition(emp.ToString(), DateTime.Today, 10, first, "clerk", 1, "tester", null);
                 _hr.AddEmpPosition(emp.ToString(), DateTime.Today, 10, first, "clerk", 1, "tester", P + "mgr");
@@ -99,7 +89,7 @@ namespace Tests.HR
         {
             int a = Emp("a"), b = Emp("b");
             Db.Execute("UPDATE hrs_employees SET ad_user_name = 'DOM\\" + P + "', company_id = id, is_hr_manager = 1 WHERE id = " + a);
-            InMode(false, false, () => _hr.AddEmpPosition(P + "b", DateTime.Today, 5, 0, "x", 1, "tester", null));
+            Mode.Run(false, false, () => _hr.AddEmpPosition(P + "b", DateTime.Today, 5, 0, "x", 1, "tester", null));
             Assert.Equal(1, _hr.CheckUserName(P + "A"));
             Assert.True(_hr.usernameExist(P + "a"));
             Assert.False(_hr.usernameExist(P + "none"));
@@ -126,8 +116,8 @@ namespace Tests.HR
         public void SignaturesAreAddedForBothKeysAndUpdated()
         {
             int a = Emp("a"), b = Emp("b");
-            InMode(true, false, () => _hr.AddSignature(P + "a", a.ToString(), "a.png", "1"));
-            InMode(false, false, () => _hr.AddSignature(P + "b", P + "b", "b.png", "2"));
+            Mode.Run(true, false, () => _hr.AddSignature(P + "a", a.ToString(), "a.png", "1"));
+            Mode.Run(false, false, () => _hr.AddSignature(P + "b", P + "b", "b.png", "2"));
             _hr.UpdateSignature(a.ToString(), "a2.png", "3");
             DataRow[] rows = Rows(Db.Query("SELECT * FROM hrs_signatures WHERE user_name LIKE '" + P + "%' ORDER BY id"));
             Assert.Equal(new[] { "a2.png", "b.png" }, rows.Select(r => (string)r["SIG_IMAGE_NAME"]));
@@ -171,7 +161,7 @@ namespace Tests.HR
         public void SetAddsTheReplacementAndUpdateChangesIt()
         {
             int a = Emp("a"), b = Emp("b"), c = Emp("c");
-            InMode(true, false, () =>
+            Mode.Run(true, false, () =>
             {
                 _hr.SetEmployeeReplacment(a.ToString(), b.ToString());
                 Assert.Equal(b, Int(_hr.GetReplacementEmployee(a.ToString()).Rows.Cast<DataRow>().Single()["HRS_EMP_ID_REP"]));
@@ -191,14 +181,14 @@ namespace Tests.HR
         public void TheQuotaIsAddedOnlyWhenMissingThenUpdatedWithTheAccessLevel()
         {
             int a = Emp("a");
-            InMode(false, false, () =>
+            Mode.Run(false, false, () =>
             {
                 _hr.UpdateUserAccessLevelWithQuota(P + "a", 4, 10m);
                 _hr.UpdateUserAccessLevelWithQuota(P + "a", 5, 20m);
                 Assert.Equal(20m, _hr.GetQuotaInfo(P + "a").Rows.Cast<DataRow>().Single()["QUOTA"]);
             });
             Assert.Equal(5, Int(_hr.GetEmployee(a)["ACCESS_LEVEL"]));
-            InMode(true, false, () =>
+            Mode.Run(true, false, () =>
             {
                 Assert.Equal(20m, _hr.GetQuotaInfo(a.ToString()).Rows[0]["QUOTA"]);
                 int b = Emp("b");
@@ -221,7 +211,7 @@ namespace Tests.HR
         public void HrModeKeysByIdCoreModeByUserNameAndHrStructureAddsTheParent()
         {
             int a = Emp("a"), b = Emp("b"), c = Emp("c"), root = Position("root"), pos = Position("pos", root.ToString());
-            InMode(false, false, () =>
+            Mode.Run(false, false, () =>
             {
                 _hr.AddEmpPosition(P + "a", DateTime.Today, 1, root, "root", 1, "tester", null);
                 _hr.AddEmpPosition(P + "a", DateTime.Today, 1, root, "root", 1, "tester", null);
@@ -235,7 +225,7 @@ namespace Tests.HR
                 _hr.UpdateEmployeeReplacment(P + "a", P + "b");
                 Assert.Equal(P + "b", _hr.GetReplacementEmployee(P + "a").Rows.Cast<DataRow>().Single()["USER_NAME_REP"]);
             });
-            InMode(true, true, () =>
+            Mode.Run(true, true, () =>
             {
                 DataRow[] rows = Rows(_hr.GetEmpPositioin(a.ToString()));
                 Assert.Equal(P + "pos", rows[1]["POSITION_TITLE"]);
@@ -245,7 +235,7 @@ namespace Tests.HR
                 Assert.Equal(b, Int(_hr.GetReplacementEmployee(a.ToString()).Rows[0]["HRS_EMP_ID_REP"]));
                 _hr.DeleteEmployeeReplacment(a.ToString(), null);
             });
-            InMode(false, false, () =>
+            Mode.Run(false, false, () =>
             {
                 Assert.Empty(_hr.GetReplacementEmployee(P + "a").Rows);
                 _hr.DeleteAllPositionForEMP(P + "A");
@@ -257,13 +247,13 @@ namespace Tests.HR
         public void ScalarOutValuesComeBackAsNumbersOrEmptyNeverNull()
         {
             int a = Emp("a");
-            InMode(true, false, () =>
+            Mode.Run(true, false, () =>
             {
                 Assert.Equal(1, _hr.GetDuplicate(a.ToString()));
                 Assert.Equal(0, _hr.GetDuplicate("-1"));
                 Assert.Equal("Full " + P + "a", _hr.sGetEmployeeFullName(a.ToString()));
             });
-            InMode(false, false, () =>
+            Mode.Run(false, false, () =>
             {
                 Assert.Equal(1, _hr.GetDuplicate(P + "A"));
                 Assert.Equal(0, _hr.GetDuplicate(P + "none"));

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using MIBERA.Workflow.Configuration;
 using Mibera.WorkFlow.DAL.OrganizationalCharts;
 using Mibera.WorkFlow.DAL.OrganizationStructure;
 using Xunit;
@@ -46,21 +45,12 @@ namespace Tests.Org
         private static int[] Ids(DataTable table, string column = "ID") { return table.Rows.Cast<DataRow>().Select(r => Int(r[column])).ToArray(); }
         private static DataRow Row(DataTable table, int id) { return table.Rows.Cast<DataRow>().Single(r => Int(r["ID"]) == id); }
 
-        private static void InMode(bool hr, bool structure, Action action)
-        {
-            bool oldHr = WebsiteConfig.HRIntegrated, oldStructure = WebsiteConfig.HRStructure;
-            WebsiteConfig.HRIntegrated = hr;
-            WebsiteConfig.HRStructure = structure;
-            try { action(); }
-            finally { WebsiteConfig.HRIntegrated = oldHr; WebsiteConfig.HRStructure = oldStructure; }
-        }
-
         [Fact]
         public void ANestedChartIsReadAsATreeThenANodeIsMovedAndAnotherDeletedWithItsSubTree()
         {
             Emp("a"); Emp("b"); Emp("d");
             int pos = Position("pos"), chart = Chart();
-            InMode(false, false, () =>
+            Mode.Run(false, false, () =>
             {
                 int root = Node(chart, 0, 0, ""), child = Node(chart, root, pos, P + "a");
                 int grand = Node(chart, child, 0, P + "b"), sibling = Node(chart, root, 0, P + "d");
@@ -95,7 +85,7 @@ namespace Tests.Org
         {
             int a = Emp("a"), b = Emp("b"), chart = Chart(), other = Chart();
             int parent = Position("boss"), pos = Position("clerk", parent.ToString());
-            InMode(true, true, () =>
+            Mode.Run(true, true, () =>
             {
                 int root = Node(chart, 0, pos, a.ToString());
                 Assert.Equal(0, _org.addNode(chart, "N", root, 1, 2, 0, a.ToString()));
@@ -109,7 +99,7 @@ namespace Tests.Org
                 Assert.Equal(parent, Int(Row(_org.GetAllChartDetails(T, true, 0), root)["PARENT_POS_ID"]));
                 Assert.Equal(new[] { pos }, Ids(_org.GetPositionTree(root)));
             });
-            InMode(false, false, () =>
+            Mode.Run(false, false, () =>
             {
                 Assert.Equal(0, _org.addNode(chart, "N", 0, 1, 2, 0, P + "A"));
                 int root = Node(other, 0, 0, P + "a");
@@ -140,13 +130,13 @@ namespace Tests.Org
         {
             int a = Emp("a");
             Assert.Equal(P + "a", _org.GetEmployeeByID(a).Rows[0]["USER_NAME"]);
-            InMode(true, false, () =>
+            Mode.Run(true, false, () =>
             {
                 _hr.AddSignature(P + "a", a.ToString(), "a.png", "2");
                 Assert.Equal(a, Int(_org.GetEmployeeInfo(P + "a").Rows[0]["ID"]));
                 Assert.Equal("a.png", _org.GetSignature(a.ToString()).Rows[0]["SIG_IMAGE_NAME"]);
             });
-            InMode(false, false, () =>
+            Mode.Run(false, false, () =>
             {
                 Assert.Equal(a, Int(_org.GetEmployeeInfo(P + "a").Rows[0]["ID"]));
                 Assert.Equal(2, Int(_org.GetSignature(P + "A").Rows[0]["ACCESS_LEVEL"]));
@@ -165,7 +155,7 @@ namespace Tests.Org
             Func<DataTable, string[]> names = t => t.Rows.Cast<DataRow>().Select(x => ((string)x["DOCUMENT_WORKFLOW_ID"]).Substring(P.Length)).OrderBy(x => x).ToArray();
 
             int trans = 0;
-            InMode(true, false, () =>
+            Mode.Run(true, false, () =>
             {
                 Assert.Equal(new[] { "1", "2", "4" }, names(_org.GetNeedsActionTasksByUserName(e, null, null, null)));
                 Assert.Equal(new[] { "1" }, names(_org.GetNeedsActionTasksByUserName(e.ToUpper(), "F1", DateTime.Today.AddDays(-1), DateTime.Today)));
@@ -180,7 +170,7 @@ namespace Tests.Org
                 Assert.Equal(new[] { "1", "2" }, names(_org.dtGetTransactionDetails(trans, "Rep")));
                 Assert.Empty(_org.dtGetTransactionDetails(trans, "Other").Rows);
             });
-            InMode(false, false, () =>
+            Mode.Run(false, false, () =>
             {
                 Assert.True(_org.vUpdate_WFLRestoreTransaction(trans, "Admin", "admin", P + "1"));
                 Assert.Equal(new[] { "1", "4" }, docs(e));
