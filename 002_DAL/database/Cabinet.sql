@@ -131,16 +131,24 @@ CREATE OR REPLACE FUNCTION pkg_dms.dbp_updatefolder(p_folderno varchar DEFAULT N
     WHERE folder_no = p_folderno::numeric;
 $$;
 
--- The folder goes under P_ParentFolder (NULL: the top of cabinet P_CabID) with path P_path; its sub-folders go with it.
+-- The folder goes under P_ParentFolder (NULL, 0 or -1: the top of cabinet P_CabID) with path P_path; its sub-folders
+-- and the documents filed in them go with it.
 CREATE OR REPLACE FUNCTION pkg_dms.dbp_movefolder(p_folderid numeric DEFAULT NULL, p_path varchar DEFAULT NULL,
     p_cabid numeric DEFAULT NULL, p_parentfolder numeric DEFAULT NULL) RETURNS void LANGUAGE sql AS $$
+    WITH RECURSIVE moved AS (
+        SELECT folder_no FROM wdm_folders WHERE folder_no = p_folderid
+        UNION ALL
+        SELECT f.folder_no FROM wdm_folders f JOIN moved ON f.wdm_folder_no2 = moved.folder_no)
+    UPDATE wdm_archive a SET cab_no = p_cabid, doc_path = CASE WHEN left(a.doc_path, length(o.folder_path)) = o.folder_path
+        THEN p_path || substr(a.doc_path, length(o.folder_path) + 1) ELSE a.doc_path END
+    FROM wdm_folders o WHERE o.folder_no = p_folderid AND a.folder_no IN (SELECT folder_no FROM moved);
     WITH RECURSIVE sub AS (
         SELECT folder_no FROM wdm_folders WHERE wdm_folder_no2 = p_folderid
         UNION ALL
         SELECT f.folder_no FROM wdm_folders f JOIN sub ON f.wdm_folder_no2 = sub.folder_no)
     UPDATE wdm_folders d SET wdm_cab_no = p_cabid, folder_path = p_path || substr(d.folder_path, length(o.folder_path) + 1)
     FROM wdm_folders o WHERE o.folder_no = p_folderid AND d.folder_no IN (SELECT folder_no FROM sub);
-    UPDATE wdm_folders SET folder_path = p_path, wdm_cab_no = p_cabid, wdm_folder_no2 = p_parentfolder
+    UPDATE wdm_folders SET folder_path = p_path, wdm_cab_no = p_cabid, wdm_folder_no2 = nullif(nullif(p_parentfolder, -1), 0)
     WHERE folder_no = p_folderid;
 $$;
 

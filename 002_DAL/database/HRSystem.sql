@@ -620,5 +620,5 @@ LANGUAGE sql AS $$
     SELECT t.id, t.document_workflow_id, t.workflow_name, t.activity_name, t.form_code, t.user_name, t.initiator,
         t.status, t.is_read, t.creation_date
     FROM wfl_tasks t JOIN hrs_employees h ON upper(h.user_name) = upper(t.user_name)
-    WHERE h.id = sempid ORDER BY t.creation_date DESC, t.id DESC;
+    WHERE h.id = sempid AND t.status = 0 ORDER BY t.creation_date DESC, t.id DESC;
 $$;

@@ -67,11 +67,22 @@ namespace Tests.DMS
             _cab.vUpdateCabinetName(cabId, _p, _p + "X");
             Assert.Equal("\\" + _p + "X\\Else\\Top\\Sub", _cab.GetFolderPath(sub));
 
+            // To the top of another cabinet: the documents filed in the folder's tree go with it.
+            int archive = GroupCabinet(_p + "a");
+            int doc = _arch.AddArchive("R", "\\" + _p + "X\\Else\\Top\\Sub\\d.pdf", new DateTime(2025, 3, 5), "d", 1, "", "clerk", cabId, sub);
+            _cab.MoveFolder(top, "\\" + _p + "a\\Top", archive, -1);
+            Assert.Equal(new[] { top }, Ids(_cab.GetNextLevelCabinet(archive), "FOLDER_NO"));
+            DataTable moved = _cab.FillDocumentsByFolder(archive, sub, 1, User);
+            Assert.Equal(new[] { doc }, Ids(moved, "ARCHIVE_ID"));
+            Assert.Equal("\\" + _p + "a\\Top\\Sub\\d.pdf", moved.Rows[0]["DOC_PATH"]);
+            Assert.Equal("1", _cab.GetNoOfFilesinCabinet(archive.ToString()));
+            Assert.Equal("0", _cab.GetNoOfFilesinCabinet(cabId.ToString()));
+
             _cab.DeleteFolder(top.ToString());
             Assert.Equal(new[] { other }, Ids(_cab.GetFolderDetails(other), "FOLDER_NO"));
             Assert.Empty(_cab.GetFolderDetails(sub).Rows);
             _cab.DeleteCabinet(cabId.ToString());
-            Assert.Empty(_cab.GetCabinets(User).Rows);
+            Assert.Equal(new[] { archive }, Ids(_cab.GetCabinets(User), "ID"));
         }
 
         [Fact]

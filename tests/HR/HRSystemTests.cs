@@ -202,8 +202,8 @@ namespace Tests.HR
         public void TheActiveInboxHoldsTheEmployeesPendingTasks()
         {
             int a = Emp("a");
-            Db.Execute("INSERT INTO wfl_tasks (document_workflow_id, user_name) VALUES ('" + P + "1', '" + P.ToUpper() + "A'), ('"
-                + P + "2', '" + P + "a'), ('" + P + "3', '" + P + "other')");
+            Db.Execute("INSERT INTO wfl_tasks (document_workflow_id, user_name, status) VALUES ('" + P + "1', '" + P.ToUpper() + "A', 0), ('"
+                + P + "2', '" + P + "a', 0), ('" + P + "3', '" + P + "other', 0), ('" + P + "4', '" + P + "a', 1)");
             Assert.Equal(new[] { P + "2", P + "1" }, Rows(_hr.GetActiveInbox(a.ToString())).Select(r => (string)r["DOCUMENT_WORKFLOW_ID"]));
         }
 
