@@ -78,5 +78,17 @@ namespace Tests.WMS
             Assert.Equal(0, _docs.nCheckOnDocumentNO(first, _tag));
             Assert.Equal(0, _docs.nCheckOnDocumentNO(null, _tag + "X"));
         }
+
+        [Fact]
+        public void FailedCallsCloseTheirConnection()
+        {
+            Assert.Equal(1, Sessions.LeftByFailures(
+                () => new DAL.WMS.Documents().vWAMDocumentsInsert(_tag, 1, 4, DateTime.Now, "tester"),
+                () => new DAL.WMS.Documents().vWAMDocumentsUpdate(1, _tag, 1, 4),
+                () => new DAL.WMS.Documents().vWAMDocumentsDelete(1),
+                () => new DAL.WMS.Documents().vWAMInsertDocumentTransaction(1, 1, DateTime.Now, "tester", ""),
+                () => new DAL.WMS.Documents().vLinkWithDMS(1, 4242),
+                () => new DAL.WMS.Documents().nCheckOnDocumentNO(null, _tag)));
+        }
     }
 }

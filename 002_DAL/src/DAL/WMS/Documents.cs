@@ -73,8 +73,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(oc_P_CREATED_BY);
 
             _conConnection.Open ();
-			_cmdCommand.ExecuteNonQuery();
-			_conConnection.Close ();
+			try { _cmdCommand.ExecuteNonQuery(); }
+			finally { _conConnection.Close (); }
 		}
 		#endregion
 
@@ -114,8 +114,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(oc_P_NO_OF_PAPERS);
 
             _conConnection.Open ();
-			_cmdCommand.ExecuteNonQuery();
-			_conConnection.Close ();
+			try { _cmdCommand.ExecuteNonQuery(); }
+			finally { _conConnection.Close (); }
 		}
 		#endregion
 
@@ -140,8 +140,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(oc_P_ID);
 
             _conConnection.Open ();
-			_cmdCommand.ExecuteNonQuery();
-			_conConnection.Close ();
+			try { _cmdCommand.ExecuteNonQuery(); }
+			finally { _conConnection.Close (); }
 		}
 		#endregion
 
@@ -357,8 +357,8 @@ namespace DAL.WMS
 
 
             _conConnection.Open ();
-			_cmdCommand.ExecuteNonQuery();
-			_conConnection.Close ();
+			try { _cmdCommand.ExecuteNonQuery(); }
+			finally { _conConnection.Close (); }
 		}
 		#endregion
 
@@ -383,8 +383,8 @@ namespace DAL.WMS
 
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
 
 		public DataTable dtGetDocumentHistory(int nID)
@@ -447,8 +447,8 @@ namespace DAL.WMS
             #endregion
 
             _conConnection.Open();
-            _cmdCommand.ExecuteScalar();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteScalar(); }
+            finally { _conConnection.Close(); }
 
             return Convert.ToInt32(oc_P_COUNT.Value);
         }
