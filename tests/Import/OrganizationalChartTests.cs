@@ -68,7 +68,7 @@ namespace Tests.Import
             Assert.Equal(new[] { "Ali", "Omar", "Ali Omar", "aomar", "Huda Saleh", "Clerk", "Archive", "ali.omar@example.com" }, result.Item1[0]);
             Assert.Equal(new[] { "Sara", "Noor", "Noor Sara", "snoor", "Huda Saleh", "Head", "Archive", "sara@example.com" }, result.Item1[1]);
             Assert.Equal(2, result.Item1.Length);
-            Assert.DoesNotContain("Row No", result.Item2);
+            Assert.Equal("", result.Item2);
         }
 
         [Fact]
@@ -79,10 +79,9 @@ namespace Tests.Import
 
             var result = _page.Post("employees.xlsx", Xlsx(sheet));
 
-            // Sheet rows 2 .. 8 cells x 5 rows / 11 = 3: the first commit's row arithmetic reads 2 of the 4 employees.
-            Assert.Equal(new[] { "First1", "user1", "e1@example.com" }, result.Item1[0].Where((v, i) => i == 0 || i == 3 || i == 7));
-            Assert.Equal(new[] { "First2", "user2", "e2@example.com" }, result.Item1[1].Where((v, i) => i == 0 || i == 3 || i == 7));
-            Assert.Equal(2, result.Item1.Length);
+            // Every employee row is read, and the empty manager is not taken from the row before (the page shows &nbsp;).
+            Assert.Equal(Enumerable.Range(1, 4).Select(i => "user" + i), result.Item1.Select(r => r[3]));
+            Assert.Equal(new[] { "First2", "\u00a0", "e2@example.com" }, result.Item1[1].Where((v, i) => i == 0 || i == 4 || i == 7));
             Assert.Equal("Manager in  Row No  (3) Cannot be Empty.  <br/>", result.Item2);
         }
 
@@ -94,6 +93,7 @@ namespace Tests.Import
                 "Sara,Noor,Sara Noor,snoor,Huda Saleh,Head,Archive,sara.example.com\r\n"));
 
             Assert.Equal("The Following Field(s) cannot be empty :  Postion in  Row No  (2). Email in  Row No  (3) is not valid email.", result.Item2);
+            Assert.Equal(new[] { "ali.omar@example.com", "\u00a0" }, result.Item1.Select(r => r[7]));
         }
 
         // A minimal .xlsx: workbook, its relation to the one sheet, and the sheet with inline strings.

@@ -48,11 +48,11 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
                     string sValue = string.Empty;
                     string value = string.Empty;
                     StringBuilder sErrors = new StringBuilder();
-                    sErrors.Append("The Following Field(s) cannot be empty : ");
                     while (sLine != null)
                     {
                         if (i > 0)
                         {
+                            firstName = lastName = full_Name = userName = managerName = position = group_Name = email = string.Empty;
                             if (sLine.Contains("\""))
                             {
                                 value = sLine.Substring(sLine.IndexOf('"') + 1);
@@ -156,7 +156,7 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
                         i = i + 1;
                         sLine = streamReader.ReadLine();
                     }
-                    sErrorMsg = sErrors.ToString();
+                    if (sErrors.Length > 0) sErrorMsg = "The Following Field(s) cannot be empty : " + sErrors;
                     streamReader.Close();
                     streamReader.Dispose();
                     if (System.IO.File.Exists(sFileName)) System.IO.File.Delete(sFileName);
@@ -222,9 +222,9 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
                     string[] str = new string[8];
 
 
-                    for (int row = 2; row <= (values.Length / 11); row++)
+                    for (int row = 2; row <= values.GetLength(0); row++)
                     {
-
+                        firstName = lastName = full_Name = userName = managerName = position = group_Name = email = string.Empty;
                         if (values[row, 1] == null) { break; }
 
                         for (int z = 1; z <= 8; z++)
