@@ -19,5 +19,13 @@ namespace Tests.Org
             Assert.Equal(0, auth.IsAuthenticated(user, "", "4"));
             Assert.Equal(0, auth.IsAuthenticated(user, "Secret1", "5"));
         }
+
+        [Fact]
+        public void AFailedCheckClosesItsConnection()
+        {
+            Assert.Equal(1, Sessions.LeftByFailures(
+                () => new Mibera.WorkFlow.DAL.Authentication.Authentication(DatabaseConfig.WorkflowDBConnectionString).IsAuthenticated("someone", "Secret1", "4"),
+                () => new Mibera.WorkFlow.DAL.Authentication.Authentication(DatabaseConfig.WorkflowDBConnectionString).IsAuthenticated("someone", "Secret1", "4")));
+        }
     }
 }

@@ -56,9 +56,9 @@ namespace Mibera.WorkFlow.DAL.Authentication
 
             oracleConn.Open();
 
-            oracleCmd.ExecuteNonQuery();
+            try { oracleCmd.ExecuteNonQuery(); }
 
-            oracleConn.Close();
+            finally { oracleConn.Close(); }
 
             return int.Parse(oracleCmd.Parameters[3].Value.ToString());
         }      
