@@ -41,6 +41,8 @@ namespace Tests.UserSide
                 new[] { "wfl_instance_name", "user_name", "status", "comments", "attachments", "action_title", "lang" }.Select(c => rows[0][c]));
             Assert.Equal(new object[] { "Return", "Eng", 7m }, new[] { "action_title", "lang", "status" }.Select(c => rows[1][c]));
             Assert.Equal(new object[] { "رفض", "Ar", "لا" }, new[] { "action_title", "lang", "comments" }.Select(c => rows[2][c]));
+            Assert.Equal(new object[] { "Eng", "Eng" }, new[] { "Send back, please", null }
+                .Select(title => Stored(_trans.AddTransaction(P + "x", "Leave", P + "d", Status.SentBack, null, null, title))["lang"]));
         }
 
         [Fact]

@@ -180,7 +180,7 @@ namespace Mibera.WorkFlow.DAL.UserSide
             attachmentParam.Direction = ParameterDirection.Input;
             attachmentParam.Value = attachmentsFilesNames;
             string sLang = "Eng";
-            if (System.Text.RegularExpressions.Regex.IsMatch(sActionTitle, @"^[a-zA-Z0-9]*$"))
+            if (System.Text.RegularExpressions.Regex.IsMatch(sActionTitle ?? "", @"^\P{IsArabic}*$"))
             {
                 sLang = "Eng";
             }
