@@ -58,6 +58,8 @@ namespace Tests.UserSide
             _trans.AddAttatchmentsAndCommentsFirstTime(P, "/f/init.pdf,/f/init2.png", "started");
             Assert.Equal(new object[] { "/f/init.pdf,/f/init2.png", "started" }, new[] { "attachments", "comments" }.Select(c => Stored(first)[c]));
             Assert.Equal("/f/b.pdf", Stored(second)["attachments"]);
+            Assert.ThrowsAny<Exception>(() => _trans.AddAttatchmentsAndCommentsFirstTime(P, "/f/init.pdf", new string('x', 4001)));
+            Assert.Equal("started", Stored(first)["comments"]);
 
             _trans.DeleteWFLTransaction(first);
             Assert.Null(Stored(first));

@@ -928,6 +928,7 @@ namespace Mibera.WorkFlow.DAL.UserSide
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
