@@ -961,9 +961,15 @@ namespace Mibera.WorkFlow.DAL.UserSide
             OracleParameter outputParam = command.Parameters.Add("P_USER_NAME", OracleType.VarChar, 3000);
             outputParam.Direction = ParameterDirection.Output;
 
-            connection.Open();
-            command.ExecuteNonQuery();
-            connection.Close();
+            try
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+            finally
+            {
+                connection.Close();
+            }
 
 
             return outputParam.Value.ToString();
