@@ -274,9 +274,9 @@ namespace Mibera.WorkFlow.DAL.FormBuilder
 
             _cmdCommand.Connection = trans.Connection;
             _cmdCommand.Transaction = trans;
-            _cmdCommand.ExecuteNonQuery();
+            try { _cmdCommand.ExecuteNonQuery(); }
 
-            _conConnection.Close();
+            finally { _conConnection.Close(); }
         }
 
         public void UpdateFormIcon(int formID, string iconPath)
