@@ -234,25 +234,33 @@ namespace Mibera.WorkFlow.DAL.FormBuilder
 
             if (_conConnection.State != ConnectionState.Open)
                 _conConnection.Open();
+            OracleTransaction transaction = _conConnection.BeginTransaction();
+            try
+            {
+                _cmdCommand.Transaction = transaction;
+                _cmdCommand.ExecuteNonQuery();
 
-            _cmdCommand.ExecuteNonQuery();
 
+                _cmdCommand = new OracleCommand();
 
-            _cmdCommand = new OracleCommand();
+                _cmdCommand.Connection = _conConnection;
+                _cmdCommand.Transaction = transaction;
+                _cmdCommand.CommandType = CommandType.StoredProcedure;
+                _cmdCommand.CommandText = "PKG_FORM.dbp_updateFormTab";
 
-            _cmdCommand.Connection = _conConnection;
-            _cmdCommand.CommandType = CommandType.StoredProcedure;
-            _cmdCommand.CommandText = "PKG_FORM.dbp_updateFormTab";
+                OracleParameter code2 = new OracleParameter("P_CODE", OracleType.Number);
+                code2.Direction = ParameterDirection.Input;
+                code2.Value = FormID;
+                _cmdCommand.Parameters.Add(code2);
 
-            OracleParameter code2 = new OracleParameter("P_CODE", OracleType.Number);
-            code2.Direction = ParameterDirection.Input;
-            code2.Value = FormID;
-            _cmdCommand.Parameters.Add(code2);
-            
-            _cmdCommand.ExecuteNonQuery();
-
-            if (_conConnection.State != ConnectionState.Closed)
-                _conConnection.Close();
+                _cmdCommand.ExecuteNonQuery();
+                transaction.Commit();
+            }
+            finally
+            {
+                if (_conConnection.State != ConnectionState.Closed)
+                    _conConnection.Close();
+            }
         }
 
         public void deleteForm(string code, OracleTransaction trans)
