@@ -46,13 +46,13 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
 
             OracleParameter paramdNgay = new OracleParameter("P_EFECTIVE_DATE", OracleType.VarChar);
             paramdNgay.Direction = ParameterDirection.Input;
-            paramdNgay.Value = Effective_Date.ToString("dd/MM/yyyy");
+            paramdNgay.Value = Effective_Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             _cmdCommand.Parameters.Add(paramdNgay);
 
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
 
         }
 
