@@ -131,6 +131,7 @@ namespace Mibera.WorkFlow.DAL.Charts
            
             try
             {
+                _dtrDataReader = null;
                 _conConnection = new OracleConnection();
                 _cmdCommand = new OracleCommand();
                 _conConnection.ConnectionString = _ConnectionString;
@@ -161,6 +162,7 @@ namespace Mibera.WorkFlow.DAL.Charts
         {
             try
             {
+                _dtrDataReader = null;
                 _conConnection = new OracleConnection();
                 _cmdCommand = new OracleCommand();
 
