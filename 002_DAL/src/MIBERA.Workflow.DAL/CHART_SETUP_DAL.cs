@@ -43,12 +43,12 @@ namespace Mibera.WorkFlow.DAL.Charts
 
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
 
             // Read Output Variables here
             string Output = _cmdCommand.Parameters["P_ERR_MSG"].Value.ToString();
 
-            _conConnection.Close();
             return (Output);
         }
 
