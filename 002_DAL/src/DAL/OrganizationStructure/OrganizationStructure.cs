@@ -51,8 +51,8 @@ namespace Mibera.WorkFlow.DAL.OrganizationStructure
             paramInput.Value = nPositionId;
             _cmdCommand.Parameters.Add(paramInput);
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
         public DataTable GetEmployeeByID(int ID)
         {
@@ -235,8 +235,8 @@ namespace Mibera.WorkFlow.DAL.OrganizationStructure
             _cmdCommand.Parameters.Add(paramInput);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
           
         }
         public DataTable ValidatePositionDeletion(int nPositionId)
@@ -288,8 +288,8 @@ namespace Mibera.WorkFlow.DAL.OrganizationStructure
             _cmdCommand.Parameters.Add(paramInput1);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
 
         public int addNode(int nChartID, string sNodeType, int nParentID, int nBranch, int nDept, int nPosistion, string nEmpID)
