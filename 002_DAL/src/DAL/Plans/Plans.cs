@@ -244,8 +244,8 @@ namespace Mibera.WorkFlow.DAL.PLANS
             _cmdCommand.Parameters.Add(par_endDate);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
         public void UpdatePlan(string ID, string planName, string planDescription,DateTime startDate, DateTime endDate)
         {
@@ -287,8 +287,8 @@ namespace Mibera.WorkFlow.DAL.PLANS
             _cmdCommand.Parameters.Add(par_endDate);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
         public void DeletePlan(int PlanID)
         {
@@ -311,8 +311,8 @@ namespace Mibera.WorkFlow.DAL.PLANS
 
       
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
         public void DeletePlanDetails(int PlanDetailID)
         {
