@@ -723,7 +723,7 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             }
             catch
             {
-                return -1;
+                throw;
             }
             finally
             {
@@ -766,7 +766,7 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             }
             catch
             {
-                return -1;
+                throw;
             }
             finally
             {
