@@ -170,9 +170,16 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             lastLogonOP.Value = formCode;
             _cmdCommand.Parameters.Add(lastLogonOP); 
 
-            _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try
+            {
+                _conConnection.Open();
+                _cmdCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                if (_conConnection.State != ConnectionState.Closed)
+                    _conConnection.Close();
+            }
         }
 
         public void ReleaseForms(string formCode)
