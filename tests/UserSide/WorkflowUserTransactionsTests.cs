@@ -41,6 +41,8 @@ namespace Tests.UserSide
                 new[] { "wfl_instance_name", "user_name", "status", "comments", "attachments", "action_title", "lang" }.Select(c => rows[0][c]));
             Assert.Equal(new object[] { "Return", "Eng", 7m }, new[] { "action_title", "lang", "status" }.Select(c => rows[1][c]));
             Assert.Equal(new object[] { "رفض", "Ar", "لا" }, new[] { "action_title", "lang", "comments" }.Select(c => rows[2][c]));
+            Assert.Equal(new object[] { "Eng", "Eng" }, new[] { "Send back, please", null }
+                .Select(title => Stored(_trans.AddTransaction(P + "x", "Leave", P + "d", Status.SentBack, null, null, title))["lang"]));
         }
 
         [Fact]
@@ -56,6 +58,8 @@ namespace Tests.UserSide
             _trans.AddAttatchmentsAndCommentsFirstTime(P, "/f/init.pdf,/f/init2.png", "started");
             Assert.Equal(new object[] { "/f/init.pdf,/f/init2.png", "started" }, new[] { "attachments", "comments" }.Select(c => Stored(first)[c]));
             Assert.Equal("/f/b.pdf", Stored(second)["attachments"]);
+            Assert.ThrowsAny<Exception>(() => _trans.AddAttatchmentsAndCommentsFirstTime(P, "/f/init.pdf", new string('x', 4001)));
+            Assert.Equal("started", Stored(first)["comments"]);
 
             _trans.DeleteWFLTransaction(first);
             Assert.Null(Stored(first));

@@ -43,12 +43,12 @@ namespace Mibera.WorkFlow.DAL.Charts
 
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
 
             // Read Output Variables here
             string Output = _cmdCommand.Parameters["P_ERR_MSG"].Value.ToString();
 
-            _conConnection.Close();
             return (Output);
         }
 
@@ -131,6 +131,7 @@ namespace Mibera.WorkFlow.DAL.Charts
            
             try
             {
+                _dtrDataReader = null;
                 _conConnection = new OracleConnection();
                 _cmdCommand = new OracleCommand();
                 _conConnection.ConnectionString = _ConnectionString;
@@ -161,6 +162,7 @@ namespace Mibera.WorkFlow.DAL.Charts
         {
             try
             {
+                _dtrDataReader = null;
                 _conConnection = new OracleConnection();
                 _cmdCommand = new OracleCommand();
 

@@ -180,7 +180,7 @@ namespace Mibera.WorkFlow.DAL.UserSide
             attachmentParam.Direction = ParameterDirection.Input;
             attachmentParam.Value = attachmentsFilesNames;
             string sLang = "Eng";
-            if (System.Text.RegularExpressions.Regex.IsMatch(sActionTitle, @"^[a-zA-Z0-9]*$"))
+            if (System.Text.RegularExpressions.Regex.IsMatch(sActionTitle ?? "", @"^\P{IsArabic}*$"))
             {
                 sLang = "Eng";
             }
@@ -928,6 +928,7 @@ namespace Mibera.WorkFlow.DAL.UserSide
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
@@ -960,9 +961,15 @@ namespace Mibera.WorkFlow.DAL.UserSide
             OracleParameter outputParam = command.Parameters.Add("P_USER_NAME", OracleType.VarChar, 3000);
             outputParam.Direction = ParameterDirection.Output;
 
-            connection.Open();
-            command.ExecuteNonQuery();
-            connection.Close();
+            try
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+            finally
+            {
+                connection.Close();
+            }
 
 
             return outputParam.Value.ToString();
