@@ -57,7 +57,6 @@ namespace Mibera.WorkFlow.DAL.Authentication
             oracleConn.Open();
 
             try { oracleCmd.ExecuteNonQuery(); }
-
             finally { oracleConn.Close(); }
 
             return int.Parse(oracleCmd.Parameters[3].Value.ToString());

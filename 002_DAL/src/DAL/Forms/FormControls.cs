@@ -283,7 +283,6 @@ namespace Mibera.WorkFlow.DAL.FormBuilder
             _cmdCommand.Connection = trans.Connection;
             _cmdCommand.Transaction = trans;
             try { _cmdCommand.ExecuteNonQuery(); }
-
             finally { _conConnection.Close(); }
         }
 
