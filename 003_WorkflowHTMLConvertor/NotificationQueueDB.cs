@@ -22,15 +22,16 @@ namespace WFLHTMLCONVERTOR
         }
 
         /// <summary>
-        /// Writes the rows' state back: rows that Enqueue added (not stored yet: no CREATION_DATE) are inserted, rows
-        /// now IS_SEND = 1 are marked sent. Other rows are left as the database has them (WriteError may have marked them).
+        /// Writes the rows' state back: rows that Enqueue added (not stored yet: their ID is Enqueue's Guid, where the
+        /// database's are numbers) are inserted, rows now IS_SEND = 1 are marked sent. Other rows are left as the database
+        /// has them (WriteError may have marked them).
         /// </summary>
         public static void WriteDB(this DataSet dsNotification)
         {
             DataTable table = dsNotification.Tables[0];
             foreach (DataRow row in table.Rows)
             {
-                if (!table.Columns.Contains("CREATION_DATE") || row.IsNull("CREATION_DATE"))
+                if (Guid.TryParse(Convert.ToString(row["ID"]), out _))
                 {
                     OracleCommand command = Command("PKG_NOTIFICATIONS.DBP_ADD");
                     foreach (string column in new[] { "From", "To", "Subject", "Body", "ImagePath", "WorkflowID", "ActivityName", "UserName" })

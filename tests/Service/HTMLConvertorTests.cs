@@ -70,6 +70,20 @@ namespace Tests.Service
         }
 
         [Fact]
+        public void EnqueuedNotificationIsReadBackWithItsCreationDate()
+        {
+            NotificationQueue queue = new NotificationQueue();
+            DateTime before = DateTime.Now;
+            queue.Enqueue("workflow@example.com", "ali@example.com", "Fresh " + _id, "Dear Ali^Task.^", "form" + _id + "#ali", "wf" + _id,
+                "Approve", 12, "ali", NotificationBodyTemplate.ActionOrNotifiedTemplate);
+
+            Notification read = queue.Single(n => n.Subject == "Fresh " + _id);  // not stored: the service does not see it
+            Assert.Equal("wf" + _id, read.WorkflowID);
+            Assert.Equal(12, read.DocumentID);
+            Assert.InRange(read.CreationDate, before, DateTime.Now);
+        }
+
+        [Fact]
         public void FormDroppedIntoTheWatchedFolderGetsItsImage()
         {
             File.WriteAllText(Path.Combine(_service.Work, "forms", "Expense" + _id + "_email.html"), "<html><body>Expense</body></html>");

@@ -36,6 +36,7 @@ namespace WFLHTMLCONVERTOR
             row["UserName"] = UserName;
             row["BodyTemplate"] = (int)BodyTemplate;
             row["IS_SEND"] = (int)0;
+            row["CREATION_DATE"] = DateTime.Now;
             dsNotification.Tables[0].Rows.Add(row);
         }
 
@@ -363,6 +364,7 @@ namespace WFLHTMLCONVERTOR
             tblNotification.Columns.Add("UserName", typeof(string));
             tblNotification.Columns.Add("BodyTemplate", typeof(int));
             tblNotification.Columns.Add("IS_SEND", typeof(int));
+            tblNotification.Columns.Add("CREATION_DATE", typeof(DateTime));
             dsNotification.Tables.Add(tblNotification);
         }
 
