@@ -4,9 +4,8 @@
 #   ?action=GetuUserAction&WorkflowID=W&ActivityName=..&UserName=..  -> FOLDER/actions/W.txt, else actions/default.txt
 #       ("listen,assign,approveTitle#rejectTitle", e.g. "True,False,Approve#Reject")
 #   ?action=RetriveformContent&formName=F&UserName=..                -> FOLDER/forms/F.html, else forms/default.html
-# A missing file is answered 404. The answers are HTTP/1.0 whose body ends where the server closes the connection (no
-# Content-Length): Mono's HttpWebRequest frees a connection only when the response is closed, which the service never
-# does, or when the server ends it; with a Content-Length it would hang after two requests.
+# A missing file is answered 404. The answers are HTTP/1.1 with a Content-Length on a connection kept open, as an
+# ASP.NET site answers.
 # Usage: python3 website.py PORT FOLDER
 import os
 import sys
@@ -17,6 +16,8 @@ ANSWERS = {'GetuUserAction': ('actions', 'WorkflowID', '.txt'), 'RetriveformCont
 
 
 class Process2(BaseHTTPRequestHandler):
+    protocol_version = 'HTTP/1.1'
+
     def do_POST(self):
         self.rfile.read(int(self.headers.get('Content-Length') or 0))
         url = urlsplit(self.path)
@@ -33,6 +34,7 @@ class Process2(BaseHTTPRequestHandler):
                     break
         self.send_response(200 if body is not None else 404)
         self.send_header('Content-Type', 'text/html; charset=utf-8')
+        self.send_header('Content-Length', str(len(body or b'')))
         self.end_headers()
         self.wfile.write(body or b'')
 

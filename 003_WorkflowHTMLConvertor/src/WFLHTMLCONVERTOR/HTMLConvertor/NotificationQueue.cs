@@ -392,7 +392,7 @@ namespace WFLHTMLCONVERTOR
             reqStream.Write(bytes, 0, bytes.Length);
             reqStream.Close();
 
-            var response = (HttpWebResponse)request.GetResponse();
+            using (var response = (HttpWebResponse)request.GetResponse())
             if (response != null)
             {
                 var objReader = new System.IO.StreamReader(response.GetResponseStream());
@@ -497,7 +497,7 @@ namespace WFLHTMLCONVERTOR
                 reqStream.Write(bytes, 0, bytes.Length);
                 reqStream.Close();
 
-                var response = (HttpWebResponse)request.GetResponse();
+                using (var response = (HttpWebResponse)request.GetResponse())
                 if (response != null)
                 {
                     var objReader = new System.IO.StreamReader(response.GetResponseStream());
