@@ -158,6 +158,7 @@ namespace WFLHTMLCONVERTOR
                 formName = formName ?? "";
                 if (oNotification.BodyTemplate == NotificationBodyTemplate.ActionOrNotifiedTemplate)
                 {
+                    oNotification.Body = oNotification.Body.Replace("{", "{{").Replace("}", "}}");
                     if (bIsListen || bIsAssign)
                     {
                         if (bIsListen)
