@@ -379,7 +379,7 @@ namespace WFLHTMLCONVERTOR
             HTMLConvertor.vLogProgress(String.Format(PageURL,
                 "action=GetuUserAction&WorkflowID=" + WorkflowID + "&ActivityName=" + ActivityName + "&UserName=" + UserName));
             var request = (HttpWebRequest)WebRequest.Create(String.Format(PageURL,
-            "action=GetuUserAction&WorkflowID=" + WorkflowID + "&ActivityName=" + ActivityName+"&UserName="+UserName));
+            "action=GetuUserAction&WorkflowID=" + HttpUtility.UrlEncode(WorkflowID) + "&ActivityName=" + HttpUtility.UrlEncode(ActivityName)+"&UserName="+HttpUtility.UrlEncode(UserName)));
 
             request.Method = "POST";
             request.ContentType = "text/xml; encoding='utf-8';";
@@ -479,7 +479,7 @@ namespace WFLHTMLCONVERTOR
             try
             {
                 var request = (HttpWebRequest)WebRequest.Create(String.Format(PageURL,
-                "action=RetriveformContent&formName=" + formName+"&UserName=Domain\\"+UserName));
+                "action=RetriveformContent&formName=" + HttpUtility.UrlEncode(formName)+"&UserName=Domain\\"+HttpUtility.UrlEncode(UserName)));
 
                 HTMLConvertor.vLogProgress("URL =   " + String.Format(PageURL,
                "action=RetriveformContent&formName=" + formName + "&UserName=Domain\\" + UserName));
