@@ -16,6 +16,8 @@ namespace WFLHTMLCONVERTOR
 
         private FileSystemWatcher oWatcher;
 
+        private bool bRunning;
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null)
@@ -49,7 +51,7 @@ namespace WFLHTMLCONVERTOR
         {
             if (MiberaMailMsg.EnableSendMsg)
             {
-                timer1.Enabled = true;
+                timer1.Enabled = bRunning = true;
 
                 oWatcher = new FileSystemWatcher();
 
@@ -114,7 +116,7 @@ namespace WFLHTMLCONVERTOR
 
         protected override void OnStop()
         {
-            timer1.Enabled = false;
+            lock (oObjectLock) timer1.Enabled = bRunning = false;
             vLogProgress(" stopped");
         }
 
@@ -205,7 +207,7 @@ namespace WFLHTMLCONVERTOR
             }
 
 
-            timer1.Enabled = true;
+            lock (oObjectLock) timer1.Enabled = bRunning;
 
         }
 
