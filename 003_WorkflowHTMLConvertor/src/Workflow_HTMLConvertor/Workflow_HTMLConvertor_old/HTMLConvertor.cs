@@ -64,7 +64,7 @@ namespace WFLHTMLCONVERTOR
 
                 oWatcher.EnableRaisingEvents = true;
 
-                File.CreateText(WatcherConfig.WorkflowFormsLocation + "missa.txt");
+                File.CreateText(WatcherConfig.WorkflowFormsLocation + "missa.txt").Close();
             }
 
         }
