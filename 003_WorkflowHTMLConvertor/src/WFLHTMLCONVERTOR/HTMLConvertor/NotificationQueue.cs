@@ -36,6 +36,7 @@ namespace WFLHTMLCONVERTOR
             row["UserName"] = UserName;
             row["BodyTemplate"] = (int)BodyTemplate;
             row["IS_SEND"] = (int)0;
+            row["CREATION_DATE"] = DateTime.Now;
             dsNotification.Tables[0].Rows.Add(row);
         }
 
@@ -157,6 +158,7 @@ namespace WFLHTMLCONVERTOR
                 formName = formName ?? "";
                 if (oNotification.BodyTemplate == NotificationBodyTemplate.ActionOrNotifiedTemplate)
                 {
+                    oNotification.Body = oNotification.Body.Replace("{", "{{").Replace("}", "}}");
                     if (bIsListen || bIsAssign)
                     {
                         if (bIsListen)
@@ -363,6 +365,7 @@ namespace WFLHTMLCONVERTOR
             tblNotification.Columns.Add("UserName", typeof(string));
             tblNotification.Columns.Add("BodyTemplate", typeof(int));
             tblNotification.Columns.Add("IS_SEND", typeof(int));
+            tblNotification.Columns.Add("CREATION_DATE", typeof(DateTime));
             dsNotification.Tables.Add(tblNotification);
         }
 
@@ -376,7 +379,7 @@ namespace WFLHTMLCONVERTOR
             HTMLConvertor.vLogProgress(String.Format(PageURL,
                 "action=GetuUserAction&WorkflowID=" + WorkflowID + "&ActivityName=" + ActivityName + "&UserName=" + UserName));
             var request = (HttpWebRequest)WebRequest.Create(String.Format(PageURL,
-            "action=GetuUserAction&WorkflowID=" + WorkflowID + "&ActivityName=" + ActivityName+"&UserName="+UserName));
+            "action=GetuUserAction&WorkflowID=" + HttpUtility.UrlEncode(WorkflowID) + "&ActivityName=" + HttpUtility.UrlEncode(ActivityName)+"&UserName="+HttpUtility.UrlEncode(UserName)));
 
             request.Method = "POST";
             request.ContentType = "text/xml; encoding='utf-8';";
@@ -390,7 +393,7 @@ namespace WFLHTMLCONVERTOR
             reqStream.Write(bytes, 0, bytes.Length);
             reqStream.Close();
 
-            var response = (HttpWebResponse)request.GetResponse();
+            using (var response = (HttpWebResponse)request.GetResponse())
             if (response != null)
             {
                 var objReader = new System.IO.StreamReader(response.GetResponseStream());
@@ -476,7 +479,7 @@ namespace WFLHTMLCONVERTOR
             try
             {
                 var request = (HttpWebRequest)WebRequest.Create(String.Format(PageURL,
-                "action=RetriveformContent&formName=" + formName+"&UserName=Domain\\"+UserName));
+                "action=RetriveformContent&formName=" + HttpUtility.UrlEncode(formName)+"&UserName=Domain\\"+HttpUtility.UrlEncode(UserName)));
 
                 HTMLConvertor.vLogProgress("URL =   " + String.Format(PageURL,
                "action=RetriveformContent&formName=" + formName + "&UserName=Domain\\" + UserName));
@@ -495,7 +498,7 @@ namespace WFLHTMLCONVERTOR
                 reqStream.Write(bytes, 0, bytes.Length);
                 reqStream.Close();
 
-                var response = (HttpWebResponse)request.GetResponse();
+                using (var response = (HttpWebResponse)request.GetResponse())
                 if (response != null)
                 {
                     var objReader = new System.IO.StreamReader(response.GetResponseStream());
