@@ -73,6 +73,18 @@ namespace Tests.DMS
         }
 
         [Fact]
+        public void EachRecipientOfARepeatedToNameOrOfTheCcGetsHisOwnNameOnHisRow()
+        {
+            long mailNo = Register(1, "many");
+            string u3 = _p + "u3", u4 = _p + "u4";
+            _mail.SendInwardMail(mailNo, Sender, -1, "Mail", "1,2,1,3", U1 + ";" + U2 + ";" + U1 + ";" + u3, "4", u4, null);
+            DataTable rows = new Mibera.WorkFlow.DAL.UserSide.WorkflowUserTransactions().IsSentEmail(mailNo);
+            Assert.Equal(new[] { U1 + "|" + U1 + "|", U2 + "|" + U2 + "|", u3 + "|" + u3 + "|", u4 + "||" + u4 },
+                rows.Rows.Cast<DataRow>().Select(r => r["USER_NAME"] + "|" + r["TO_USERNAMES"] + "|" + r["CC_USERNAMES"]));
+            Assert.NotNull(Inbox(u4, mailNo));
+        }
+
+        [Fact]
         public void SerialCountsOnPerTypeAndYearAndIsNeverEmpty()
         {
             long first, second, outward;

@@ -452,7 +452,7 @@ namespace Mibera.WorkFlow.DAL.DMS
                     recepSeparatedNamesArray = toRecepientNames.Split(';');
                     // Add in the database
                     WFUT.AddDmsTransaction(transID, mailNo, senderUserName, toRecepViewNamesArray[i].Trim(), receivedBy,
-                                                          recepSeparatedNamesArray[i], "", "", sComment);
+                                                          toRecepViewNamesArray[i], "", "", sComment);
                 }
             }
 
@@ -479,8 +479,8 @@ namespace Mibera.WorkFlow.DAL.DMS
                 for (int i = 0; i < ccRecepViewArray.Count; i++)
                 {
                     // Add in the database
-                    WFUT.AddDmsTransaction(transID, mailNo, senderUserName, ccRecepViewArray[i].Trim(), receivedBy, 
-                                                      "", ccRecepViewArray[i], "", sComment);
+                    WFUT.AddDmsTransaction(transID, mailNo, senderUserName, ccRecepViewNamesArray[i].Trim(), receivedBy, 
+                                                      "", ccRecepViewNamesArray[i], "", sComment);
                 }
             }
         }
