@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using Mibera.WorkFlow.DAL.DMS;
+using MIBERA.Workflow.Configuration;
 using Xunit;
 
 namespace Tests.DMS
@@ -59,6 +60,22 @@ namespace Tests.DMS
             Assert.Empty(_process.dtGetDocumentAnnotations(_doc, 1, null, 0).Rows);
             Assert.Equal(new[] { "note v1", "bob v2" }, Col(_process.dtGetDocumentAnnotations(_doc, 1, null, 1), "ANNOTATION_VALUE"));
             Assert.Single(_process.dtGetDocumentAnnotations(_doc, 2, null, 0).Rows);
+        }
+
+        // The database can't be reached (a closed port): each call gives the connection's own error.
+        [Fact]
+        public void AnUnreachableDatabaseGivesItsOwnErrorNotANullReference()
+        {
+            string old = DatabaseConfig.WorkflowDBConnectionString;
+            DatabaseConfig.WorkflowDBConnectionString = old + ";Port=1";
+            try
+            {
+                Action[] calls = { () => _process.CommitDocumentCommnets(_doc, 1), () => _process.GetDocumentLock(_doc, 1),
+                    () => _process.CheckInDocument(_doc, 1), () => _process.CheckOutDocument(_doc, 1, "ann") };
+                foreach (Action call in calls)
+                    Assert.IsNotType<NullReferenceException>(Assert.ThrowsAny<Exception>(call));
+            }
+            finally { DatabaseConfig.WorkflowDBConnectionString = old; }
         }
 
         [Fact]

@@ -48,7 +48,7 @@ namespace Mibera.WorkFlow.DAL.DMS
                 if (dcnConnection.State == ConnectionState.Open) dcnConnection.Close();
 
                 dcnConnection.Dispose();
-                dcmdCommand.Dispose();
+                if (dcmdCommand != null) dcmdCommand.Dispose();
                 dpParam = null;
                 
             }
@@ -102,7 +102,7 @@ namespace Mibera.WorkFlow.DAL.DMS
                 if (dcnConnection.State != ConnectionState.Closed) dcnConnection.Close();
 
                 dcnConnection.Dispose();
-                dcmdCommand.Dispose();
+                if (dcmdCommand != null) dcmdCommand.Dispose();
                 dpParam = null;
             }
 
@@ -148,7 +148,7 @@ namespace Mibera.WorkFlow.DAL.DMS
                 if (dcnConnection.State != ConnectionState.Closed) dcnConnection.Close();
 
                 dcnConnection.Dispose();
-                dcmdCommand.Dispose();
+                if (dcmdCommand != null) dcmdCommand.Dispose();
                 dpParam = null;
                 
             }
@@ -199,7 +199,7 @@ namespace Mibera.WorkFlow.DAL.DMS
                 if (dcnConnection.State != ConnectionState.Closed) dcnConnection.Close();
 
                 dcnConnection.Dispose();
-                dcmdCommand.Dispose();
+                if (dcmdCommand != null) dcmdCommand.Dispose();
                 dpParam = null;
                
             }
