@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using Mibera.WorkFlow.DAL.DMS;
+using MIBERA.Workflow.Configuration;
 using Xunit;
 
 namespace Tests.DMS
@@ -48,6 +49,25 @@ namespace Tests.DMS
 
             _contacts.DeleteContact(id, false);
             Assert.Empty(_contacts.GetContact(id).Rows);
+        }
+
+        // The connection that DeleteContact keeps open is released by Dispose, on the caller's thread: the next call under
+        // the same connection string takes it again from the pool, so one session is left.
+        [Fact]
+        public void DisposeReleasesTheConnectionThatDeleteKeptOpen()
+        {
+            int id = Add("Ann", null, _fax);
+            string old = DatabaseConfig.WorkflowDBConnectionString, name = "t" + Guid.NewGuid().ToString("N");
+            DatabaseConfig.WorkflowDBConnectionString = old + ";Application Name=" + name;
+            try
+            {
+                Contacts kept = new Contacts();
+                kept.DeleteContact(id, true);
+                Assert.IsAssignableFrom<IDisposable>(kept).Dispose();
+                Assert.Empty(new Contacts().GetContact(id).Rows);
+            }
+            finally { DatabaseConfig.WorkflowDBConnectionString = old; }
+            Assert.Equal(1, Convert.ToInt32(Db.Query("SELECT count(*) FROM pg_stat_activity WHERE application_name = '" + name + "'").Rows[0][0]));
         }
 
         [Fact]

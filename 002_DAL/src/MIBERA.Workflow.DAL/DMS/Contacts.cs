@@ -5,7 +5,7 @@ using MIBERA.Workflow.Configuration;
 
 namespace Mibera.WorkFlow.DAL.DMS
 {
-    public class Contacts
+    public class Contacts : IDisposable
     {
         OracleConnection connection;
         OracleCommand command;
@@ -18,7 +18,7 @@ namespace Mibera.WorkFlow.DAL.DMS
 
         }
 
-       ~Contacts()
+       public void Dispose()
         {
             CloseConnection();
 
