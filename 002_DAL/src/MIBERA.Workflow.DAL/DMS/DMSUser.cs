@@ -60,7 +60,7 @@ namespace Mibera.WorkFlow.DAL.DMS
                 {
                     if (_connection.State == System.Data.ConnectionState.Open)
                         _connection.Close();
-                    _command.Dispose();
+                    if (_command != null) _command.Dispose();
                 }
            
                 return _userID;
@@ -121,8 +121,8 @@ namespace Mibera.WorkFlow.DAL.DMS
             {
                 if (_connection.State == System.Data.ConnectionState.Open)
                     _connection.Close();
-                _command.Dispose();
-                _adpter.Dispose();
+                if (_command != null) _command.Dispose();
+                if (_adpter != null) _adpter.Dispose();
             }
             return dtbUserSignature;
         }
@@ -161,8 +161,8 @@ namespace Mibera.WorkFlow.DAL.DMS
             {
                 if (_connection.State == System.Data.ConnectionState.Open)
                     _connection.Close();
-                _command.Dispose();
-                _adpter.Dispose();
+                if (_command != null) _command.Dispose();
+                if (_adpter != null) _adpter.Dispose();
             }
             return dtbUserStamps;
         }
@@ -201,8 +201,8 @@ namespace Mibera.WorkFlow.DAL.DMS
             {
                 if (_connection.State == System.Data.ConnectionState.Open)
                     _connection.Close();
-                _command.Dispose();
-                _adpter.Dispose();
+                if (_command != null) _command.Dispose();
+                if (_adpter != null) _adpter.Dispose();
             }
             return dtbUserStamps;
         }
