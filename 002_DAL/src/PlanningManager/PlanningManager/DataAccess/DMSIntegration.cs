@@ -52,7 +52,7 @@ namespace DAL.DMSIntegration
 
             OracleParameter p = new OracleParameter("P_ID", OracleType.Number);
             p.Direction = ParameterDirection.Input;
-            if(nID == 0)
+            if(nID == 0 || nID == null)
             {
                 p.Value = DBNull.Value;
             }
@@ -104,7 +104,7 @@ namespace DAL.DMSIntegration
 
             _dataAdapter.Fill(dt);
 
-            return dt.Rows[0]["FOLDER_PATH"].ToString();
+            return dt.Rows.Count > 0 ? dt.Rows[0]["FOLDER_PATH"].ToString() : String.Empty;
         }
 
         public bool bAdd_DMS_Integraation_Mapping(int nID, int nCamAppID, int nDMSFolderID, string sPhysicalPath, int nFrequencyType, DateTime? dtFrequencyStartDate, string sDocumentDescription)
