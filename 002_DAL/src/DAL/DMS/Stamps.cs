@@ -89,9 +89,15 @@ namespace Mibera.WorkFlow.DAL.DMS
             pathParam.Value = stampPath;
             _cmdCommand.Parameters.Add(pathParam);
 
-            _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try
+            {
+                _conConnection.Open();
+                _cmdCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                _conConnection.Close();
+            }
         }
 
         public void GetStampInfo(DataTable dt, string serial)
@@ -151,9 +157,15 @@ namespace Mibera.WorkFlow.DAL.DMS
             nameParam.Value = stampName;
             _cmdCommand.Parameters.Add(nameParam);
 
-            _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try
+            {
+                _conConnection.Open();
+                _cmdCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                _conConnection.Close();
+            }
 
         }
 
@@ -173,9 +185,15 @@ namespace Mibera.WorkFlow.DAL.DMS
             serialParam.Value = serial;
             _cmdCommand.Parameters.Add(serialParam);
 
-            _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try
+            {
+                _conConnection.Open();
+                _cmdCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                _conConnection.Close();
+            }
 
         }
 
