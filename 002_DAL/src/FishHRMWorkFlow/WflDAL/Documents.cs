@@ -121,8 +121,8 @@ namespace Mibera.WorkFlow.DAL.DMS
                 nTBL_DOC_IDOP.Value = nTBL_DOC_ID.Value;
             }
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
             if (docIdOP.Value != DBNull.Value)
             {
                 nRetVal = Convert.ToInt32(docIdOP.Value);
@@ -516,8 +516,8 @@ namespace Mibera.WorkFlow.DAL.DMS
 
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
 
         }
         public int AddMailDocument(
@@ -606,8 +606,8 @@ namespace Mibera.WorkFlow.DAL.DMS
                 nTBL_DOC_IDOP.Value = nTBL_DOC_ID.Value;
             }
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
             if (docIdOP.Value != DBNull.Value)
             {
                 nRetVal = Convert.ToInt32(docIdOP.Value);
