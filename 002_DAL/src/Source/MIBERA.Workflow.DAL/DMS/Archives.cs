@@ -232,9 +232,8 @@ namespace Mibera.WorkFlow.DAL.DMS
                 AddArchive.Value = System.DBNull.Value;
             _cmdCommand.Parameters.Add(AddArchive);  
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
 
              return Convert.ToInt32(AddArchive.Value);
             
@@ -317,8 +316,9 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.Parameters.Add(p5); 
             
             _conConnection.Open();
-            int i = _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            int i;
+            try { i = _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
             return i;
     }
 
@@ -382,8 +382,9 @@ namespace Mibera.WorkFlow.DAL.DMS
                 p6.Value = archiveID;
             _cmdCommand.Parameters.Add(p6);                       
            _conConnection.Open();
-            int i = _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            int i;
+            try { i = _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
             return i;
             
     }
@@ -540,9 +541,8 @@ namespace Mibera.WorkFlow.DAL.DMS
                 AddArchive.Value = System.DBNull.Value;
              _cmdCommand.Parameters.Add(AddArchive);  
              _conConnection.Open();
-             _cmdCommand.ExecuteNonQuery();
-
-             _conConnection.Close();
+             try { _cmdCommand.ExecuteNonQuery(); }
+             finally { _conConnection.Close(); }
 
               return Convert.ToInt32(AddArchive.Value);
             
@@ -695,9 +695,8 @@ namespace Mibera.WorkFlow.DAL.DMS
                 AddArchive.Value = System.DBNull.Value;
             _cmdCommand.Parameters.Add(AddArchive);  
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
 
              return Convert.ToInt32(AddArchive.Value);
             
