@@ -228,8 +228,8 @@ namespace Mibera.WorkFlow.DAL.DMS
             command.Parameters.Add(prm);
 
             openConnection();
-            command.ExecuteNonQuery();
-            CloseConnection();
+            try { command.ExecuteNonQuery(); }
+            finally { CloseConnection(); }
         }
 
         public void ContactExists(string email, decimal faxNo, out bool bEmail,out bool bFax)
@@ -340,8 +340,8 @@ namespace Mibera.WorkFlow.DAL.DMS
             command.Parameters.Add(prm);
 
             openConnection();
-            command.ExecuteNonQuery();
-            CloseConnection();
+            try { command.ExecuteNonQuery(); }
+            finally { CloseConnection(); }
         }
 
         public void DeleteContact(int contactID,bool keepConnectionOpen)
