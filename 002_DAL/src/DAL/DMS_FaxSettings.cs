@@ -48,8 +48,8 @@ namespace Mibera.WorkFlow.DAL.DMS
 
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
 
         }
 
