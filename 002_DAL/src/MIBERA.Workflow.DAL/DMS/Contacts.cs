@@ -5,7 +5,7 @@ using MIBERA.Workflow.Configuration;
 
 namespace Mibera.WorkFlow.DAL.DMS
 {
-    public class Contacts
+    public class Contacts : IDisposable
     {
         OracleConnection connection;
         OracleCommand command;
@@ -18,7 +18,7 @@ namespace Mibera.WorkFlow.DAL.DMS
 
         }
 
-       ~Contacts()
+       public void Dispose()
         {
             CloseConnection();
 
@@ -228,8 +228,8 @@ namespace Mibera.WorkFlow.DAL.DMS
             command.Parameters.Add(prm);
 
             openConnection();
-            command.ExecuteNonQuery();
-            CloseConnection();
+            try { command.ExecuteNonQuery(); }
+            finally { CloseConnection(); }
         }
 
         public void ContactExists(string email, decimal faxNo, out bool bEmail,out bool bFax)
@@ -340,8 +340,8 @@ namespace Mibera.WorkFlow.DAL.DMS
             command.Parameters.Add(prm);
 
             openConnection();
-            command.ExecuteNonQuery();
-            CloseConnection();
+            try { command.ExecuteNonQuery(); }
+            finally { CloseConnection(); }
         }
 
         public void DeleteContact(int contactID,bool keepConnectionOpen)
