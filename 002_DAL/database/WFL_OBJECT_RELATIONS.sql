@@ -10,12 +10,11 @@ CREATE TABLE IF NOT EXISTS wfl_object_relations (
     relation_code varchar(2000)
 );
 
--- The relation keeps the id its caller gives (P_ID is an input).
 CREATE OR REPLACE FUNCTION dbpkg_wfl_objects.wfl_object_relations_insert(p_wfl_obj_id numeric DEFAULT NULL,
-    p_relation varchar DEFAULT NULL, p_relation_code varchar DEFAULT NULL, p_id numeric DEFAULT NULL) RETURNS void
-LANGUAGE sql AS $$
-    INSERT INTO wfl_object_relations (id, wfl_obj_id, relation, relation_code)
-    VALUES (p_id, p_wfl_obj_id, p_relation, p_relation_code);
+    p_relation varchar DEFAULT NULL, p_relation_code varchar DEFAULT NULL, OUT p_id numeric) LANGUAGE sql AS $$
+    INSERT INTO wfl_object_relations (wfl_obj_id, relation, relation_code)
+    VALUES (p_wfl_obj_id, p_relation, p_relation_code)
+    RETURNING id;
 $$;
 
 CREATE OR REPLACE FUNCTION dbpkg_wfl_objects.wfl_object_relations_update(p_wfl_obj_id numeric DEFAULT NULL,

@@ -9,13 +9,13 @@ namespace Tests.WFLObjects
     public class WFL_OBJECT_RELATIONSTests
     {
         [Fact]
-        public void RelationKeepsItsIdAndIsLoadedChangedListedAndDeleted()
+        public void RelationGetsTheIdTheDatabaseGivesAndIsLoadedChangedListedAndDeleted()
         {
             int obj = WFL_OBJECTSTests.NewObject("O" + Guid.NewGuid().ToString("N"));
-            int id = WFL_OBJECTSTests.NewCode();
-            Relation relation = new Relation(obj, "a.id = b.a_id", id) { RELATION_CODE = "1.1=2.3" };
+            Relation relation = new Relation(obj, "a.id = b.a_id", 0) { RELATION_CODE = "1.1=2.3" };
             relation.Insert();
-            Assert.Equal(id, relation.ID);
+            int id = relation.ID;
+            Assert.NotEqual(0, id);
 
             Relation loaded = new Relation(id);
             Assert.Equal(new object[] { obj, "a.id = b.a_id" }, new object[] { loaded.WFL_OBJ_ID, loaded.RELATION });

@@ -71,7 +71,7 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             _RELATION_CODE.Value = RELATION_CODE;
             
             _ID = _cmdCommand.Parameters.Add("P_ID", OracleType.Number);
-            _ID.Direction = ParameterDirection.Input;
+            _ID.Direction = ParameterDirection.Output;
             _ID.Value = ID;
             _conConnection.Open();
             _cmdCommand.ExecuteNonQuery();
