@@ -57,7 +57,7 @@ CREATE OR REPLACE FUNCTION dbpkg_wfl_objects.wfl_objects_load(p_id numeric DEFAU
 RETURNS TABLE (id integer, object_name varchar, is_valid numeric, schema_user varchar, sql_query text,
     creation_date timestamp, created_by varchar, modification_date timestamp, modified_by varchar) LANGUAGE sql AS $$
     SELECT o.id, o.object_name, o.is_valid, o.schema_user, o.sql_query, o.creation_date, o.created_by,
-        coalesce(o.modification_date, '1900-01-01'), o.modified_by
+        o.modification_date, o.modified_by
     FROM wfl_objects o WHERE o.id = p_id;
 $$;
 

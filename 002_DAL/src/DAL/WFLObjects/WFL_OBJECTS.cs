@@ -211,7 +211,7 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             if (_dtrDataReader.HasRows)
             {
                 _dtrDataReader.Read();
-                 MODIFICATION_DATE = Convert.ToDateTime(_dtrDataReader["MODIFICATION_DATE"]);
+                 MODIFICATION_DATE = _dtrDataReader["MODIFICATION_DATE"] != DBNull.Value ? Convert.ToDateTime(_dtrDataReader["MODIFICATION_DATE"]) : new DateTime(1900, 1, 1);
 MODIFIED_BY = _dtrDataReader["MODIFIED_BY"] != DBNull.Value ? (string)_dtrDataReader["MODIFIED_BY"] : "";
 CREATION_DATE = Convert.ToDateTime(_dtrDataReader["CREATION_DATE"]);
 CREATED_BY =  Convert.ToString(_dtrDataReader["CREATED_BY"]);
