@@ -79,15 +79,15 @@ CREATE OR REPLACE FUNCTION pkg_wms.dp_wam_warehouses_get_all() RETURNS SETOF wam
     SELECT * FROM wam_warehouses ORDER BY id;
 $$;
 
--- NULL means any. The code sends its sections argument as P_AREA_METER: it filters the area as sent.
+-- NULL means any.
 CREATE OR REPLACE FUNCTION pkg_wms.dp_wam_warehouses_search(p_name varchar DEFAULT NULL,
-    p_crg_cty_id numeric DEFAULT NULL, p_address varchar DEFAULT NULL, p_area_meter numeric DEFAULT NULL)
+    p_crg_cty_id numeric DEFAULT NULL, p_address varchar DEFAULT NULL, p_number_of_sections numeric DEFAULT NULL)
 RETURNS SETOF wam_warehouses LANGUAGE sql AS $$
     SELECT * FROM wam_warehouses
     WHERE (p_name IS NULL OR name LIKE '%' || p_name || '%')
       AND (p_crg_cty_id IS NULL OR crg_cty_id = p_crg_cty_id)
       AND (p_address IS NULL OR address LIKE '%' || p_address || '%')
-      AND (p_area_meter IS NULL OR area_meter = p_area_meter)
+      AND (p_number_of_sections IS NULL OR number_of_sections = p_number_of_sections)
     ORDER BY id;
 $$;
 

@@ -49,13 +49,12 @@ namespace Tests.WMS
         public void WarehouseSearchFiltersWithNullMeaningAny()
         {
             _wh.vWarehousesInsert(_tag + "A", _tag + " alpha", 1, "North " + _tag, 2, 5, 100, DateTime.Now, "tester");
-            _wh.vWarehousesInsert(_tag + "B", _tag + " beta", 2, "South " + _tag, 2, 5, 200, DateTime.Now, "tester");
+            _wh.vWarehousesInsert(_tag + "B", _tag + " beta", 2, "South " + _tag, 3, 5, 200, DateTime.Now, "tester");
 
             Assert.Equal(2, _wh.dtWarehousesSearch(_tag, null, null, null).Rows.Count);
             Assert.Equal(_tag + "B", Rows(_wh.dtWarehousesSearch(_tag, 2, null, null)).Single()["CODE"]);
             Assert.Equal(_tag + "A", Rows(_wh.dtWarehousesSearch(null, null, "North " + _tag, null)).Single()["CODE"]);
-            // The code sends its last argument as P_AREA_METER: it filters the area.
-            Assert.Equal(_tag + "B", Rows(_wh.dtWarehousesSearch(_tag, null, null, 200)).Single()["CODE"]);
+            Assert.Equal(_tag + "B", Rows(_wh.dtWarehousesSearch(_tag, null, null, 3)).Single()["CODE"]);
             Assert.Empty(_wh.dtWarehousesSearch(_tag, 3, null, null).Rows);
         }
 

@@ -253,7 +253,7 @@ namespace DAL.WMS
             prm_ADR.Value = sAddress;
             _cmdCommand.Parameters.Add(prm_ADR);
 
-            OracleParameter prm_AM = new OracleParameter("P_AREA_METER", OracleType.Number);
+            OracleParameter prm_AM = new OracleParameter("P_NUMBER_OF_SECTIONS", OracleType.Number);
             prm_AM.Direction = ParameterDirection.Input;
             prm_AM.Value = (nNumberOfSections == null)?DBNull.Value : (object)nNumberOfSections;
             _cmdCommand.Parameters.Add(prm_AM);
