@@ -35,9 +35,9 @@ CREATE OR REPLACE FUNCTION pkg_wms.dp_wam_delivery_get_all() RETURNS SETOF wam_d
     SELECT * FROM wam_delivery ORDER BY id;
 $$;
 
--- NULL means any.
-CREATE OR REPLACE FUNCTION pkg_wms.dp_wam_delivery_search(p_orderid numeric DEFAULT NULL,
-    p_recipient varchar DEFAULT NULL, p_whsid numeric DEFAULT NULL, p_status numeric DEFAULT NULL)
+-- NULL means any. Each filter is given, NULL when it is not used: the parameters have no defaults.
+CREATE OR REPLACE FUNCTION pkg_wms.dp_wam_delivery_search(p_orderid numeric,
+    p_recipient varchar, p_whsid numeric, p_status numeric)
 RETURNS SETOF wam_delivery LANGUAGE sql AS $$
     SELECT * FROM wam_delivery
     WHERE (p_orderid IS NULL OR orderid = p_orderid)

@@ -43,6 +43,8 @@ namespace Tests.WMS
             Assert.Equal(new[] { _tag + "-b" }, find(null, 2, 1));
             Assert.Equal(new[] { _tag + "-c" }, find(21, 2, 2));
             Assert.Single(Rows(_delivery.dtWAMDeliverySearch(null, _tag + "-b", null, null)));
+            Assert.Equal(new[] { _tag + "-a", _tag + "-c" }, Rows(_delivery.dtWAMDeliverySearch(21, null, null, null))
+                .Select(r => Convert.ToString(r["RECIPIENT"])).Where(r => r.StartsWith(_tag)));
         }
     }
 }

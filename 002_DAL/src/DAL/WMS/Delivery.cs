@@ -249,7 +249,7 @@ namespace DAL.WMS
             #region oc_P_RECIPIENT
             OracleParameter oc_P_RECIPIENT = new OracleParameter ( "P_RECIPIENT", OracleType.VarChar );
             oc_P_RECIPIENT.Direction = ParameterDirection.Input;
-            oc_P_RECIPIENT.Value = sRecipient;
+            oc_P_RECIPIENT.Value = sRecipient == null ? DBNull.Value : (object)sRecipient;
             _cmdCommand.Parameters.Add(oc_P_RECIPIENT);
             #endregion
             #region oc_P_WHSID
