@@ -162,15 +162,23 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             _ID.Value = ID;
             
 
-            //Open the connection
-            _conConnection.Open();
-            //execute the storedprocedure
-            _cmdCommand.ExecuteNonQuery();
-            //close the connection
+            try
+            {
+                //Open the connection
+                _conConnection.Open();
+                //execute the storedprocedure
+                _cmdCommand.ExecuteNonQuery();
 
-            _retValue = Convert.ToInt32(_cmdCommand.Parameters["P_ID"].Value);
-
-            _conConnection.Close();
+                _retValue = Convert.ToInt32(_cmdCommand.Parameters["P_ID"].Value);
+            }
+            finally
+            {
+                //close the connection
+                if (_conConnection.State != ConnectionState.Closed)
+                {
+                    _conConnection.Close();
+                }
+            }
             return _retValue;
         }
 
@@ -204,14 +212,16 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             _RefCursor.Direction = ParameterDirection.Output;
             _RefCursor.Value = null;
 
-            //Open the connection
-            _conConnection.Open();
-            //execute the storedprocedure
-            _dtrDataReader = _cmdCommand.ExecuteReader();
-            if (_dtrDataReader.HasRows)
+            try
             {
-                _dtrDataReader.Read();
-                 MODIFICATION_DATE = _dtrDataReader["MODIFICATION_DATE"] != DBNull.Value ? Convert.ToDateTime(_dtrDataReader["MODIFICATION_DATE"]) : new DateTime(1900, 1, 1);
+                //Open the connection
+                _conConnection.Open();
+                //execute the storedprocedure
+                _dtrDataReader = _cmdCommand.ExecuteReader();
+                if (_dtrDataReader.HasRows)
+                {
+                    _dtrDataReader.Read();
+                     MODIFICATION_DATE = _dtrDataReader["MODIFICATION_DATE"] != DBNull.Value ? Convert.ToDateTime(_dtrDataReader["MODIFICATION_DATE"]) : new DateTime(1900, 1, 1);
 MODIFIED_BY = _dtrDataReader["MODIFIED_BY"] != DBNull.Value ? (string)_dtrDataReader["MODIFIED_BY"] : "";
 CREATION_DATE = Convert.ToDateTime(_dtrDataReader["CREATION_DATE"]);
 CREATED_BY =  Convert.ToString(_dtrDataReader["CREATED_BY"]);
@@ -221,11 +231,18 @@ ID = Convert.ToInt32(_dtrDataReader["ID"]);
 
 
 
-            }
+                }
 
-            _dtrDataReader.Close();
-            //close the connection
-            _conConnection.Close();
+                _dtrDataReader.Close();
+            }
+            finally
+            {
+                //close the connection
+                if (_conConnection.State != ConnectionState.Closed)
+                {
+                    _conConnection.Close();
+                }
+            }
 
         }
 
