@@ -45,9 +45,9 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             _ERR_MSG.Value = null;
             _ERR_MSG.Size = 200;
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
             string ret = _cmdCommand.Parameters["P_ERR_MSG"].Value.ToString();
-            _conConnection.Close();
             return ret;
         }
 
@@ -87,9 +87,9 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             _ID.Direction = ParameterDirection.Output;
             _ID.Value = ID;
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
             ret = Convert.ToInt32(_cmdCommand.Parameters["P_ID"].Value);
-            _conConnection.Close();
             return ret;
         }
 
@@ -111,20 +111,26 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             _RefCursor.Direction = ParameterDirection.Output;
             _RefCursor.Value = null;
             _conConnection.Open();
-            _dtrDataReader = _cmdCommand.ExecuteReader();
-            if (_dtrDataReader.HasRows)
+            try
             {
-                _dtrDataReader.Read();
-                WFL_TBL_ID = Convert.ToInt32(_dtrDataReader["WFL_TBL_ID"]);
-                WFL_OBJ_ID = Convert.ToInt32(_dtrDataReader["WFL_OBJ_ID"]);
-                COLUMN_ALIAS = Convert.ToString(_dtrDataReader["COLUMN_ALIAS"]);
-                COLUMN_NAME = Convert.ToString(_dtrDataReader["COLUMN_NAME"]);
-                ID = Convert.ToInt32(_dtrDataReader["ID"]);
-                IS_PRIMARY = Convert.ToInt32(_dtrDataReader["IS_PRIMARY"]);
-                CREATED_BY = Convert.ToInt32(_dtrDataReader["CREATED_BY"]);
+                _dtrDataReader = _cmdCommand.ExecuteReader();
+                if (_dtrDataReader.HasRows)
+                {
+                    _dtrDataReader.Read();
+                    WFL_TBL_ID = Convert.ToInt32(_dtrDataReader["WFL_TBL_ID"]);
+                    WFL_OBJ_ID = Convert.ToInt32(_dtrDataReader["WFL_OBJ_ID"]);
+                    COLUMN_ALIAS = Convert.ToString(_dtrDataReader["COLUMN_ALIAS"]);
+                    COLUMN_NAME = Convert.ToString(_dtrDataReader["COLUMN_NAME"]);
+                    ID = Convert.ToInt32(_dtrDataReader["ID"]);
+                    IS_PRIMARY = Convert.ToInt32(_dtrDataReader["IS_PRIMARY"]);
+                    CREATED_BY = Convert.ToInt32(_dtrDataReader["CREATED_BY"]);
+                }
+                _dtrDataReader.Close();
             }
-            _dtrDataReader.Close();
-            _conConnection.Close();
+            finally
+            {
+                _conConnection.Close();
+            }
         }
 
         /// <summary>
