@@ -42,9 +42,9 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             _ERR_MSG.Value = null;
             _ERR_MSG.Size = 200;
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
             string ret = _cmdCommand.Parameters["P_ERR_MSG"].Value.ToString();
-            _conConnection.Close();
             return ret;
         }
 
@@ -98,16 +98,22 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             _RefCursor.Direction = ParameterDirection.Output;
             _RefCursor.Value = null;
             _conConnection.Open();
-            _dtrDataReader = _cmdCommand.ExecuteReader();
-            if (_dtrDataReader.HasRows)
+            try
             {
-                _dtrDataReader.Read();
-                WFL_OBJ_ID = Convert.ToInt32(_dtrDataReader["WFL_OBJ_ID"]);
-                RELATION = Convert.ToString(_dtrDataReader["RELATION"]);
-                ID = Convert.ToInt32(_dtrDataReader["ID"]);
+                _dtrDataReader = _cmdCommand.ExecuteReader();
+                if (_dtrDataReader.HasRows)
+                {
+                    _dtrDataReader.Read();
+                    WFL_OBJ_ID = Convert.ToInt32(_dtrDataReader["WFL_OBJ_ID"]);
+                    RELATION = Convert.ToString(_dtrDataReader["RELATION"]);
+                    ID = Convert.ToInt32(_dtrDataReader["ID"]);
+                }
+                _dtrDataReader.Close();
             }
-            _dtrDataReader.Close();
-            _conConnection.Close();
+            finally
+            {
+                _conConnection.Close();
+            }
         }
 
         /// <summary>
