@@ -68,8 +68,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(oc_P_STATUS);
 
             _conConnection.Open ();
-			_cmdCommand.ExecuteNonQuery();
-			_conConnection.Close ();
+			try { _cmdCommand.ExecuteNonQuery(); }
+			finally { _conConnection.Close (); }
 		}
 		#endregion
 
@@ -114,8 +114,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(oc_P_STATUS);
 
             _conConnection.Open ();
-			_cmdCommand.ExecuteNonQuery();
-			_conConnection.Close ();
+			try { _cmdCommand.ExecuteNonQuery(); }
+			finally { _conConnection.Close (); }
 		}
 		#endregion
 
@@ -140,8 +140,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(oc_P_ID);
 
             _conConnection.Open ();
-			_cmdCommand.ExecuteNonQuery();
-			_conConnection.Close ();
+			try { _cmdCommand.ExecuteNonQuery(); }
+			finally { _conConnection.Close (); }
 		}
 		#endregion
 
