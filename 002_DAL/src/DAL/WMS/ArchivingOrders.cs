@@ -63,8 +63,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(paraCreationDate);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
             return Convert.ToInt32(paraID.Value);
         }
 
@@ -113,8 +113,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(paraWHSID);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
 
         }
         public void UpdateOrderStatus(int nOrderID, int nStatus, string sUserName)
