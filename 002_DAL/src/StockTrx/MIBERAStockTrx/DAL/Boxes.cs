@@ -55,8 +55,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(p_Quntity);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
 
         public void vBoxesUpdate(int nID, string sCode, int nBoxType, string sBatchNO)
@@ -89,8 +89,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(p_BatchNO);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
 
         public DataTable dtBoxesDragGetAll()
@@ -250,8 +250,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(p_BatchNO);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
         
 
