@@ -76,8 +76,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(prm_CB);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
 
         public void vWarehousesUpdate(Int32 nID, string sCode, string sName, Int32 nCityCode, string sAddress,
@@ -143,8 +143,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(prm_MB);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
 
         public void vWarehousesDelete(Int32 nID)
