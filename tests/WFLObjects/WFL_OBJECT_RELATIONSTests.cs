@@ -18,7 +18,7 @@ namespace Tests.WFLObjects
             Assert.NotEqual(0, id);
 
             Relation loaded = new Relation(id);
-            Assert.Equal(new object[] { obj, "a.id = b.a_id" }, new object[] { loaded.WFL_OBJ_ID, loaded.RELATION });
+            Assert.Equal(new object[] { obj, "a.id = b.a_id", "1.1=2.3" }, new object[] { loaded.WFL_OBJ_ID, loaded.RELATION, loaded.RELATION_CODE });
             loaded.RELATION = "a.id = c.a_id";
             loaded.RELATION_CODE = "1.1=3.3";
             loaded.Update();

@@ -103,7 +103,7 @@ namespace Mibera.WorkFlow.BLL.WFL_OBJECTS
         /// </summary>
         public void Load()
         {
-            WFL_OBJECT_RELATIONS_DAL.Load(ref _WFL_OBJ_ID, ref _RELATION, ref _ID);
+            WFL_OBJECT_RELATIONS_DAL.Load(ref _WFL_OBJ_ID, ref _RELATION, ref _RELATION_CODE, ref _ID);
         }
         /// <summary>
         /// Load all WFL_OBJECT_RELATIONS for specific WFL_OBJECT .

@@ -83,7 +83,7 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
         /// <summary>
         /// Loads record based on ID
         /// </summary>
-        public void Load(ref int WFL_OBJ_ID, ref string RELATION, ref int ID)
+        public void Load(ref int WFL_OBJ_ID, ref string RELATION, ref string RELATION_CODE, ref int ID)
         {
             _conConnection = new OracleConnection();
             _cmdCommand = new OracleCommand();
@@ -106,6 +106,7 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
                     _dtrDataReader.Read();
                     WFL_OBJ_ID = Convert.ToInt32(_dtrDataReader["WFL_OBJ_ID"]);
                     RELATION = Convert.ToString(_dtrDataReader["RELATION"]);
+                    RELATION_CODE = Convert.ToString(_dtrDataReader["RELATION_CODE"]);
                     ID = Convert.ToInt32(_dtrDataReader["ID"]);
                 }
                 _dtrDataReader.Close();
