@@ -220,7 +220,7 @@ namespace DAL.WMS
         #region Method dtWAMDeliverySearch
         /// <summary>
         /// ///////////////////////////////////////////////////////
-        /// Procedure for searching records on some important fields : WAM_DOCUMENTS_SEARCH 
+        /// Procedure for searching records on some important fields : WAM_DELIVERY_SEARCH 
         /// ///////////////////////////////////////////////////////
         /// </summary>
 		public DataTable dtWAMDeliverySearch ( Nullable<Int32> nOrderID
