@@ -76,8 +76,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(prm_CB);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
 
         public void vWarehousesUpdate(Int32 nID, string sCode, string sName, Int32 nCityCode, string sAddress,
@@ -143,8 +143,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(prm_MB);
 
             _conConnection.Open();
-            _cmdCommand.ExecuteNonQuery();
-            _conConnection.Close();
+            try { _cmdCommand.ExecuteNonQuery(); }
+            finally { _conConnection.Close(); }
         }
 
         public void vWarehousesDelete(Int32 nID)
@@ -253,7 +253,7 @@ namespace DAL.WMS
             prm_ADR.Value = sAddress;
             _cmdCommand.Parameters.Add(prm_ADR);
 
-            OracleParameter prm_AM = new OracleParameter("P_AREA_METER", OracleType.Number);
+            OracleParameter prm_AM = new OracleParameter("P_NUMBER_OF_SECTIONS", OracleType.Number);
             prm_AM.Direction = ParameterDirection.Input;
             prm_AM.Value = (nNumberOfSections == null)?DBNull.Value : (object)nNumberOfSections;
             _cmdCommand.Parameters.Add(prm_AM);

@@ -68,8 +68,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(oc_P_STATUS);
 
             _conConnection.Open ();
-			_cmdCommand.ExecuteNonQuery();
-			_conConnection.Close ();
+			try { _cmdCommand.ExecuteNonQuery(); }
+			finally { _conConnection.Close (); }
 		}
 		#endregion
 
@@ -114,8 +114,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(oc_P_STATUS);
 
             _conConnection.Open ();
-			_cmdCommand.ExecuteNonQuery();
-			_conConnection.Close ();
+			try { _cmdCommand.ExecuteNonQuery(); }
+			finally { _conConnection.Close (); }
 		}
 		#endregion
 
@@ -140,8 +140,8 @@ namespace DAL.WMS
             _cmdCommand.Parameters.Add(oc_P_ID);
 
             _conConnection.Open ();
-			_cmdCommand.ExecuteNonQuery();
-			_conConnection.Close ();
+			try { _cmdCommand.ExecuteNonQuery(); }
+			finally { _conConnection.Close (); }
 		}
 		#endregion
 
@@ -220,7 +220,7 @@ namespace DAL.WMS
         #region Method dtWAMDeliverySearch
         /// <summary>
         /// ///////////////////////////////////////////////////////
-        /// Procedure for searching records on some important fields : WAM_DOCUMENTS_SEARCH 
+        /// Procedure for searching records on some important fields : WAM_DELIVERY_SEARCH 
         /// ///////////////////////////////////////////////////////
         /// </summary>
 		public DataTable dtWAMDeliverySearch ( Nullable<Int32> nOrderID
@@ -249,7 +249,7 @@ namespace DAL.WMS
             #region oc_P_RECIPIENT
             OracleParameter oc_P_RECIPIENT = new OracleParameter ( "P_RECIPIENT", OracleType.VarChar );
             oc_P_RECIPIENT.Direction = ParameterDirection.Input;
-            oc_P_RECIPIENT.Value = sRecipient;
+            oc_P_RECIPIENT.Value = sRecipient == null ? DBNull.Value : (object)sRecipient;
             _cmdCommand.Parameters.Add(oc_P_RECIPIENT);
             #endregion
             #region oc_P_WHSID
