@@ -61,14 +61,17 @@ namespace Tests.Import
         [Fact]
         public void CsvUploadOfTwoEmployeesComesBackAsTwoRows()
         {
-            var result = _page.Post("employees.csv", Encoding.ASCII.GetBytes(Header +
+            byte[] csv = Encoding.ASCII.GetBytes(Header +
                 "Ali,Omar,Ali Omar,aomar,Huda Saleh,Clerk,Archive,ali.omar@example.com\r\n" +
-                "Sara,Noor,\"Noor, Sara\",snoor,Huda Saleh,Head,Archive,sara@example.com\r\n"));
+                "Sara,Noor,\"Noor, Sara\",snoor,Huda Saleh,Head,Archive,sara@example.com\r\n");
+            var result = _page.Post("employees.csv", csv);
 
             Assert.Equal(new[] { "Ali", "Omar", "Ali Omar", "aomar", "Huda Saleh", "Clerk", "Archive", "ali.omar@example.com" }, result.Item1[0]);
             Assert.Equal(new[] { "Sara", "Noor", "Noor Sara", "snoor", "Huda Saleh", "Head", "Archive", "sara@example.com" }, result.Item1[1]);
             Assert.Equal(2, result.Item1.Length);
             Assert.Equal("", result.Item2);
+            // The extension is read whatever its case.
+            Assert.Equal(result.Item1, _page.Post("EMPLOYEES.CSV", csv).Item1);
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
             string position = string.Empty;
             string group_Name = string.Empty;
             string email = string.Empty;
-            if (fEmployeeDetails.FileName.EndsWith("csv".ToLower()))
+            if (fEmployeeDetails.FileName.ToLower().EndsWith("csv"))
             {
                 System.IO.StreamReader streamReader = System.IO.StreamReader.Null;
                 try
