@@ -17,15 +17,15 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
         {
             sErrorMsg = string.Empty;
             Microsoft.Office.Interop.Excel.ApplicationClass oExcel = null;
-            DataTable dtVoucherHeaders = new DataTable();
-            dtVoucherHeaders.Columns.Add("FIRSTNAME");
-            dtVoucherHeaders.Columns.Add("LASTNAME");
-            dtVoucherHeaders.Columns.Add("FULLNAME");
-            dtVoucherHeaders.Columns.Add("USERNAME");
-            dtVoucherHeaders.Columns.Add("MANAGERNAME");
-            dtVoucherHeaders.Columns.Add("POSITION");
-            dtVoucherHeaders.Columns.Add("GROUPNAME");
-            dtVoucherHeaders.Columns.Add("EMAIL");
+            DataTable dtEmployees = new DataTable();
+            dtEmployees.Columns.Add("FIRSTNAME");
+            dtEmployees.Columns.Add("LASTNAME");
+            dtEmployees.Columns.Add("FULLNAME");
+            dtEmployees.Columns.Add("USERNAME");
+            dtEmployees.Columns.Add("MANAGERNAME");
+            dtEmployees.Columns.Add("POSITION");
+            dtEmployees.Columns.Add("GROUPNAME");
+            dtEmployees.Columns.Add("EMAIL");
 
             string firstName = string.Empty;
             string lastName = string.Empty;
@@ -63,79 +63,79 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
                             }
                             string[] values = sLine.Split(',');
 
-                            if (string.IsNullOrEmpty(values[0].ToString()))
+                            if (string.IsNullOrEmpty(values[0]))
                             {
                                 sErrors.Append("First Name in Row No (" + (i + 1) + "). ");
                             }
                             else
                             {
-                                firstName = values[0].ToString();
+                                firstName = values[0];
                             }
 
-                            if (string.IsNullOrEmpty(values[1].ToString()))
+                            if (string.IsNullOrEmpty(values[1]))
                             {
                                 sErrors.Append(" Last Name in  Row No  (" + (i + 1) + "). ");
                             }
                             else
                             {
-                                lastName = values[1].ToString();
+                                lastName = values[1];
                             }
 
-                            if (string.IsNullOrEmpty(values[2].ToString()))
+                            if (string.IsNullOrEmpty(values[2]))
                             {
                                 sErrors.Append(" Full Name in  Row No  (" + (i + 1) + "). ");
                             }
                             else
                             {
-                                full_Name = values[2].ToString();
+                                full_Name = values[2];
                             }
 
-                            if (string.IsNullOrEmpty(values[3].ToString()))
+                            if (string.IsNullOrEmpty(values[3]))
                             {
                                 sErrors.Append(" User Name in  Row No  (" + (i + 1) + "). ");
                             }
                             else
                             {
-                                userName = values[3].ToString();
+                                userName = values[3];
                             }
 
 
-                            if (string.IsNullOrEmpty(values[4].ToString()))
+                            if (string.IsNullOrEmpty(values[4]))
                             {
                                 sErrors.Append(" Manager in  Row No  (" + (i + 1) + "). ");
                             }
                             else
                             {
-                                managerName = values[4].ToString();
+                                managerName = values[4];
                             }
 
-                            if (string.IsNullOrEmpty(values[5].ToString()))
+                            if (string.IsNullOrEmpty(values[5]))
                             {
                                 sErrors.Append(" Postion in  Row No  (" + (i + 1) + "). ");
                             }
                             else
                             {
-                                position = values[5].ToString();
+                                position = values[5];
                             }
-                            if (string.IsNullOrEmpty(values[6].ToString()))
+                            if (string.IsNullOrEmpty(values[6]))
                             {
                                 sErrors.Append(" Group Name in  Row No  (" + (i + 1) + "). ");
                             }
                             else
                             {
-                                group_Name = values[6].ToString();
+                                group_Name = values[6];
                             }
 
-                            if (string.IsNullOrEmpty(values[7].ToString()))
+                            if (string.IsNullOrEmpty(values[7]))
                             {
                                 sErrors.Append(" Email in  Row No  (" + (i + 1) + "). ");
                             }
                             else
                             {
-                                if (System.Text.RegularExpressions.Regex.IsMatch(values[7].ToString(),
+                                if (System.Text.RegularExpressions.Regex.IsMatch(values[7],
                                                                                  @"^([\w\!\#$\%\&\'\*\+\-\/\=\?\^\`{\|\}\~]+\.)*[\w\!\#$\%\&\'\*\+\-\/\=\?\^\`{\|\}\~]+@((((([a-zA-Z0-9]{1}[a-zA-Z0-9\-]{0,62}[a-zA-Z0-9]{1})|[a-zA-Z])\.)+[a-zA-Z]{2,6})|(\d{1,3}\.){3}\d{1,3}(\:\d{1,5})?)$"))
                                 {
-                                    email = values[7].ToString();
+                                    email = values[7];
                                 }
                                 else
                                 {
@@ -143,7 +143,7 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
                                 }
                             }
 
-                            dtVoucherHeaders.Rows.Add(firstName,
+                            dtEmployees.Rows.Add(firstName,
                                                         lastName,
                                                         full_Name,
                                                         userName,
@@ -219,7 +219,7 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
 
                     object[,] values = (object[,])oRange.Value2;
                     StringBuilder sErrors = new StringBuilder();
-                    string[] str = new string[8];
+                    string[] rowValues = new string[8];
 
 
                     for (int row = 2; row <= values.GetLength(0); row++)
@@ -227,85 +227,85 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
                         firstName = lastName = full_Name = userName = managerName = position = group_Name = email = string.Empty;
                         if (values[row, 1] == null) { break; }
 
-                        for (int z = 1; z <= 8; z++)
+                        for (int column = 1; column <= 8; column++)
                         {
 
-                            str[z - 1] = Convert.ToString(values[row, z]);
+                            rowValues[column - 1] = Convert.ToString(values[row, column]);
 
                         }
 
-                        if (string.IsNullOrEmpty(str[0].ToString()))
+                        if (string.IsNullOrEmpty(rowValues[0]))
                         {
                             sErrors.Append("First Name in Row No (" + row + ") Cannot be Empty.  <br/>");
                         }
                         else
                         {
-                            firstName = str[0].ToString();
+                            firstName = rowValues[0];
                         }
 
-                        if (string.IsNullOrEmpty(str[1].ToString()))
+                        if (string.IsNullOrEmpty(rowValues[1]))
                         {
                             sErrors.Append(" Last Name in  Row No  (" + row + ") Cannot be Empty.  <br/>");
                         }
                         else
                         {
-                            lastName = str[1].ToString();
+                            lastName = rowValues[1];
                         }
-                        if (string.IsNullOrEmpty(str[2].ToString()))
+                        if (string.IsNullOrEmpty(rowValues[2]))
                         {
                             sErrors.Append("Full Name in  Row No  (" + row + ") Cannot be Empty.  <br/>");
                         }
                         else
                         {
-                            full_Name = str[2].ToString();
+                            full_Name = rowValues[2];
                         }
 
-                        if (string.IsNullOrEmpty(str[3].ToString()))
+                        if (string.IsNullOrEmpty(rowValues[3]))
                         {
                             sErrors.Append("User Name in  Row No  (" + row + ") Cannot be Empty.  <br/>");
                         }
                         else
                         {
-                            userName = str[3].ToString();
+                            userName = rowValues[3];
                         }
 
 
-                        if (string.IsNullOrEmpty(str[4].ToString()))
+                        if (string.IsNullOrEmpty(rowValues[4]))
                         {
                             sErrors.Append("Manager in  Row No  (" + row + ") Cannot be Empty.  <br/>");
                         }
                         else
                         {
-                            managerName = str[4].ToString();
+                            managerName = rowValues[4];
                         }
 
-                        if (string.IsNullOrEmpty(str[5].ToString()))
+                        if (string.IsNullOrEmpty(rowValues[5]))
                         {
                             sErrors.Append("Postion in  Row No  (" + row + ") Cannot be Empty.  <br/>");
                         }
                         else
                         {
-                            position = str[5].ToString();
+                            position = rowValues[5];
                         }
-                        if (string.IsNullOrEmpty(str[6].ToString()))
+                        if (string.IsNullOrEmpty(rowValues[6]))
                         {
                             sErrors.Append("Group Nama in  Row No  (" + row + ") Cannot be Empty.  <br/>");
                         }
                         else
                         {
-                            group_Name = str[6].ToString();
+                            group_Name = rowValues[6];
                         }
 
-                        if (string.IsNullOrEmpty(str[7].ToString()))
+                        if (string.IsNullOrEmpty(rowValues[7]))
                         {
                             sErrors.Append("Email in  Row No  (" + row + ") Cannot be Empty.  <br/>");
                         }
                         else
                         {
-                            email = str[7].ToString();
+                            email = rowValues[7];
                         }
 
-                        dtVoucherHeaders.Rows.Add(firstName,
+                        dtEmployees.Rows.Add(firstName,
                                                     lastName,
                                                     full_Name,
                                                     userName,
@@ -356,7 +356,7 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
             }
 
 
-            return dtVoucherHeaders;
+            return dtEmployees;
         }
     }
 }
