@@ -47,10 +47,8 @@ namespace Mibera.WorkFlow.BLL.DMS
         /// <returns></returns>
         public DataTable GetMailSegmentUsingDocID(string sMailDocID)
         {
-            DataTable dt = new DataTable();
             Mibera.WorkFlow.DAL.DMS.Documents doc = new Mibera.WorkFlow.DAL.DMS.Documents();
-            dt = doc.GetMailSegmentUsingDocID(sMailDocID);
-            return dt;
+            return doc.GetMailSegmentUsingDocID(sMailDocID);
         }
 
         /// <summary>
@@ -61,10 +59,8 @@ namespace Mibera.WorkFlow.BLL.DMS
         /// <returns></returns>
         public DataTable getDocuments(string sMailNo,string sMailType)
         {
-            DataTable dt = new DataTable();
             Mibera.WorkFlow.DAL.DMS.Documents doc = new Mibera.WorkFlow.DAL.DMS.Documents();
-            dt = doc.getDocuments(sMailNo, sMailType);
-            return dt;
+            return doc.getDocuments(sMailNo, sMailType);
         }
 
         /// <summary>
@@ -74,10 +70,8 @@ namespace Mibera.WorkFlow.BLL.DMS
         /// <returns></returns>
         public DataTable getDocuments(int nArcID)
         {
-            DataTable dt = new DataTable();
             Mibera.WorkFlow.DAL.DMS.Documents doc = new Mibera.WorkFlow.DAL.DMS.Documents();
-            dt = doc.getDocuments(nArcID);
-            return dt;
+            return doc.getDocuments(nArcID);
         }
 
         /// <summary>
@@ -88,8 +82,7 @@ namespace Mibera.WorkFlow.BLL.DMS
         public DataTable getDocAttachments(long nDocID)
         {
             Mibera.WorkFlow.DAL.DMS.Documents doc = new Mibera.WorkFlow.DAL.DMS.Documents();
-            DataTable dt = doc.getDocAttachments(nDocID);
-            return dt;
+            return doc.getDocAttachments(nDocID);
         }
 
         /// <summary>
@@ -138,8 +131,7 @@ namespace Mibera.WorkFlow.BLL.DMS
         public DataTable getDocAttachmentsWithVersions(long nDocID)
         {
             Mibera.WorkFlow.DAL.DMS.Documents doc = new Mibera.WorkFlow.DAL.DMS.Documents();
-            DataTable dt = doc.getDocAttachmentsWithVersions(nDocID);
-            return dt;
+            return doc.getDocAttachmentsWithVersions(nDocID);
         }
 
         /// <summary>

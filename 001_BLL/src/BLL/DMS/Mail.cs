@@ -20,8 +20,7 @@ namespace Mibera.WorkFlow.BLL.DMS
         /// <returns></returns>
         public System.Data.DataTable getMail(string sMAIL_NO)
         {
-            DataTable dt = dms.getMail(sMAIL_NO);
-            return dt;
+            return dms.getMail(sMAIL_NO);
         }
         /// <summary>
         /// To add a new mail 
@@ -83,8 +82,7 @@ namespace Mibera.WorkFlow.BLL.DMS
         /// <returns></returns>
         public DataTable getMailAttachments(string sMailNo)
         {
-            DataTable dt = dms.getMailAtt(sMailNo);
-            return dt;
+            return dms.getMailAtt(sMailNo);
         }
         /// <summary>
         /// To retrieve a single attachment of the specified mail from the database
@@ -93,8 +91,7 @@ namespace Mibera.WorkFlow.BLL.DMS
         /// <returns></returns>
         public DataTable getMailAtt_byID(string sID)
         {
-            DataTable dt = dms.getMailAtt_byID(sID);
-            return dt;
+            return dms.getMailAtt_byID(sID);
         }
         /// <summary>
         /// To delete an attachment from the database
@@ -234,8 +231,7 @@ namespace Mibera.WorkFlow.BLL.DMS
 
         public DataTable GetContactName(string sEmail)
         {
-            DataTable dt = new DataTable();
-            dt = dms.GetContactName(sEmail);
+            DataTable dt = dms.GetContactName(sEmail);
             if (dt.Rows.Count > 0) { return dt; } else { return null; }
         }
         public int CheckMailcopies(int p_document_ID)

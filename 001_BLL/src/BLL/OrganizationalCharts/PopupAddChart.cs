@@ -19,11 +19,7 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
         }
         public DataTable GetCharts()
         {
-            DataTable dt = new DataTable();
-
-
-            dt = pop.GetCharts();
-            return dt;
+            return pop.GetCharts();
         }
     }
 }
