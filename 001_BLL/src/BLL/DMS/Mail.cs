@@ -38,10 +38,10 @@ namespace Mibera.WorkFlow.BLL.DMS
         /// <returns></returns>
         public int AddMail(out long mailNo, int mailType, string mailDate, string subject, string receivedDate, string mailDetails, string createdBy, string creationDate, string mailFrom, string sentTo, string receivedBy, int mailYear,int senderSource)
         {
-            int m = Convert.ToInt32(dms.getMaxMailSerial(mailType.ToString(), DateTime.Now.Year.ToString()));
-            string serial = DmsConfig.Customer + " - " + DateTime.Now.Year + "/" + mailType + "/" + m;
-            mailNo = dms.AddMail(mailType, mailDate, subject, receivedDate, mailDetails, createdBy, creationDate, mailFrom, sentTo, receivedBy,serial,mailYear,m,senderSource);
-            return m;
+            int mailSerial = Convert.ToInt32(dms.getMaxMailSerial(mailType.ToString(), DateTime.Now.Year.ToString()));
+            string segmentCode = DmsConfig.Customer + " - " + DateTime.Now.Year + "/" + mailType + "/" + mailSerial;
+            mailNo = dms.AddMail(mailType, mailDate, subject, receivedDate, mailDetails, createdBy, creationDate, mailFrom, sentTo, receivedBy,segmentCode,mailYear,mailSerial,senderSource);
+            return mailSerial;
         }
 
 
