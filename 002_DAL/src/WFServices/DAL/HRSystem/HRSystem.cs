@@ -161,7 +161,7 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
 
         public int CheckUserName(string sUserName)
         {
-            DataTable x = new DataTable();
+            DataTable dt = new DataTable();
 
             _conConnection = new OracleConnection();
             _cmdCommand = new OracleCommand();
@@ -184,9 +184,9 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
             _cmdCommand.Parameters.Add(oParam6);
            
             _dataAdapter.SelectCommand = _cmdCommand;
-            _dataAdapter.Fill(x);
+            _dataAdapter.Fill(dt);
 
-            return x.Rows.Count;
+            return dt.Rows.Count;
 
 
         }
@@ -292,7 +292,7 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
 
         public DataRow GetEmployee(int ID)
         {
-            DataTable x = new DataTable();
+            DataTable dt = new DataTable();
 
             _conConnection = new OracleConnection();
             _cmdCommand = new OracleCommand();
@@ -314,9 +314,9 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
             _cmdCommand.Parameters.Add(oParam6);
 
             _dataAdapter.SelectCommand = _cmdCommand;
-            _dataAdapter.Fill(x);
-            if (x.Rows.Count > 0)
-                return x.Rows[0];
+            _dataAdapter.Fill(dt);
+            if (dt.Rows.Count > 0)
+                return dt.Rows[0];
             else
                 return null;
         }
@@ -1399,7 +1399,7 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
         public string GetManagerFromTable(string username)
         {
             string managerUsername = string.Empty;
-            DataTable x = new DataTable();
+            DataTable dt = new DataTable();
 
             _conConnection = new OracleConnection();
             _cmdCommand = new OracleCommand();
@@ -1419,12 +1419,12 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
 
             _conConnection.Open();
             _dataAdapter.SelectCommand = _cmdCommand;
-            _dataAdapter.Fill(x);
+            _dataAdapter.Fill(dt);
             _conConnection.Close();
 
-            if (x.Rows.Count > 0)
+            if (dt.Rows.Count > 0)
             {
-                managerUsername = x.Rows[0]["MANAGER_USERNAME"].ToString();
+                managerUsername = dt.Rows[0]["MANAGER_USERNAME"].ToString();
             }
 
             return managerUsername;
@@ -1433,7 +1433,7 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
         public bool usernameExist(string username)
         {
             bool result = false;
-            DataTable x = new DataTable();
+            DataTable dt = new DataTable();
 
             _conConnection = new OracleConnection();
             _cmdCommand = new OracleCommand();
@@ -1453,10 +1453,10 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
 
             _conConnection.Open();
             _dataAdapter.SelectCommand = _cmdCommand;
-            _dataAdapter.Fill(x);
+            _dataAdapter.Fill(dt);
             _conConnection.Close();
 
-            if (x.Rows.Count > 0)
+            if (dt.Rows.Count > 0)
             {
                 result = true;
             }
@@ -1467,7 +1467,7 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
         public bool positionsExists(string position)
         {
             bool result = false;
-            DataTable x = new DataTable();
+            DataTable dt = new DataTable();
 
             _conConnection = new OracleConnection();
             _cmdCommand = new OracleCommand();
@@ -1487,10 +1487,10 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
 
             _conConnection.Open();
             _dataAdapter.SelectCommand = _cmdCommand;
-            _dataAdapter.Fill(x);
+            _dataAdapter.Fill(dt);
             _conConnection.Close();
 
-            if (x.Rows.Count > 0)
+            if (dt.Rows.Count > 0)
             {
                 result = true;
             }
