@@ -1707,7 +1707,7 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
                 _cmdCommand.CommandText = "PKG_Employees.DBP_AddQuotaInfo";
                 oParam = new OracleParameter("P_EMP_ID", OracleType.Number);
                 oParam.Direction = ParameterDirection.Input;
-                oParam.Value = Convert.ToInt32(int.Parse(sEmpIdUserName));
+                oParam.Value = int.Parse(sEmpIdUserName);
                 _cmdCommand.Parameters.Add(oParam);
             }
             else
@@ -2018,7 +2018,7 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
                 _cmdCommand.CommandText = "PKG_ORGANIZATIONSTRUCTURE.dbp_GetPostionEmployees";
                 oParam = new OracleParameter("P_POS_ID", OracleType.Number);
                 oParam.Direction = ParameterDirection.Input;
-                oParam.Value = Convert.ToInt32(nPositionID);
+                oParam.Value = nPositionID;
                 _cmdCommand.Parameters.Add(oParam);
             }
             else
@@ -2026,7 +2026,7 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
                 _cmdCommand.CommandText = "PKG_ORGANIZATIONSTRUCTURE.dbp_GetPostionEmployees_CORE";
                 oParam = new OracleParameter("P_POS_ID", OracleType.Number);
                 oParam.Direction = ParameterDirection.Input;
-                oParam.Value = Convert.ToInt32(nPositionID);
+                oParam.Value = nPositionID;
                 _cmdCommand.Parameters.Add(oParam);
             }
 
