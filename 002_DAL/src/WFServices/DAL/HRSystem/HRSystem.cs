@@ -772,7 +772,7 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
-            return ((dt.Rows.Count == 0 ? 0 : 1) != 0);
+            return dt.Rows.Count != 0;
 
 
         }
