@@ -39,15 +39,15 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
             _cmdCommand.Parameters.Add(paramName2);
 
 
-            OracleParameter paramtextDescription = new OracleParameter("P_CHART_TYPE", OracleType.Number);
-            paramtextDescription.Direction = ParameterDirection.Input;
-            paramtextDescription.Value = Chart_Type;
-            _cmdCommand.Parameters.Add(paramtextDescription);
+            OracleParameter paramChartType = new OracleParameter("P_CHART_TYPE", OracleType.Number);
+            paramChartType.Direction = ParameterDirection.Input;
+            paramChartType.Value = Chart_Type;
+            _cmdCommand.Parameters.Add(paramChartType);
 
-            OracleParameter paramdNgay = new OracleParameter("P_EFECTIVE_DATE", OracleType.VarChar);
-            paramdNgay.Direction = ParameterDirection.Input;
-            paramdNgay.Value = Effective_Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
-            _cmdCommand.Parameters.Add(paramdNgay);
+            OracleParameter paramEffectiveDate = new OracleParameter("P_EFECTIVE_DATE", OracleType.VarChar);
+            paramEffectiveDate.Direction = ParameterDirection.Input;
+            paramEffectiveDate.Value = Effective_Date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+            _cmdCommand.Parameters.Add(paramEffectiveDate);
 
 
             _conConnection.Open();
