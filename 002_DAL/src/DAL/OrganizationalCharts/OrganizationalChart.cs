@@ -31,62 +31,62 @@ namespace Mibera.WorkFlow.DAL.OrganizationalCharts
             CreateInParameter
             (string sParamName, System.Data.OracleClient.OracleType oType, string sValue)
         {
-            System.Data.OracleClient.OracleParameter paramInt
+            System.Data.OracleClient.OracleParameter param
                 = new System.Data.OracleClient.OracleParameter(sParamName, oType);
-            paramInt.Value = sValue;
-            paramInt.Direction = System.Data.ParameterDirection.Input;
-            return paramInt;
+            param.Value = sValue;
+            param.Direction = System.Data.ParameterDirection.Input;
+            return param;
         }
 
         public System.Data.OracleClient.OracleParameter CreateInParameter
             (string sParamName, System.Data.OracleClient.OracleType oType, int sValue)
         {
-            System.Data.OracleClient.OracleParameter paramInt
+            System.Data.OracleClient.OracleParameter param
                 = new System.Data.OracleClient.OracleParameter(sParamName, oType);
-            paramInt.Value = sValue;
-            paramInt.Direction = System.Data.ParameterDirection.Input;
-            return paramInt;
+            param.Value = sValue;
+            param.Direction = System.Data.ParameterDirection.Input;
+            return param;
         }
 
         public System.Data.OracleClient.OracleParameter CreateOutParameter(
             string sParamName, System.Data.OracleClient.OracleType oType, string sValue)
         {
-            System.Data.OracleClient.OracleParameter paramInt
+            System.Data.OracleClient.OracleParameter param
                 = new System.Data.OracleClient.OracleParameter(sParamName, oType);
-            paramInt.Value = sValue;
-            paramInt.Size = 200;
-            paramInt.Direction = System.Data.ParameterDirection.Output;
-            return paramInt;
+            param.Value = sValue;
+            param.Size = 200;
+            param.Direction = System.Data.ParameterDirection.Output;
+            return param;
         }
 
         public System.Data.OracleClient.OracleParameter CreateOutParameter(
             string sParamName, System.Data.OracleClient.OracleType oType)
         {
-            System.Data.OracleClient.OracleParameter paramInt
+            System.Data.OracleClient.OracleParameter param
                 = new System.Data.OracleClient.OracleParameter(sParamName, oType);
-            paramInt.Value = System.DBNull.Value;
-            paramInt.Direction = System.Data.ParameterDirection.Output;
-            return paramInt;
+            param.Value = System.DBNull.Value;
+            param.Direction = System.Data.ParameterDirection.Output;
+            return param;
         }
 
         public System.Data.OracleClient.OracleParameter CreateInOutParameter
             (string sParamName, System.Data.OracleClient.OracleType oType)
         {
-            System.Data.OracleClient.OracleParameter paramInt
+            System.Data.OracleClient.OracleParameter param
                 = new System.Data.OracleClient.OracleParameter(sParamName, oType);
-            paramInt.Value = System.DBNull.Value;
-            paramInt.Direction = System.Data.ParameterDirection.InputOutput;
-            return paramInt;
+            param.Value = System.DBNull.Value;
+            param.Direction = System.Data.ParameterDirection.InputOutput;
+            return param;
         }
 
         public System.Data.OracleClient.OracleParameter CreateInOutParameter
             (string sParamName, System.Data.OracleClient.OracleType oType, string sValue)
         {
-            System.Data.OracleClient.OracleParameter paramInt
+            System.Data.OracleClient.OracleParameter param
                 = new System.Data.OracleClient.OracleParameter(sParamName, oType);
-            paramInt.Value = sValue;
-            paramInt.Direction = System.Data.ParameterDirection.InputOutput;
-            return paramInt;
+            param.Value = sValue;
+            param.Direction = System.Data.ParameterDirection.InputOutput;
+            return param;
         }
 
         public System.Data.OracleClient.OracleType GetOracleType(string Type)
