@@ -330,10 +330,10 @@ namespace Mibera.WorkFlow.DAL.Charts
             _cmdCommand.CommandText = "WORKFLOW_MONITORING_PKG.DBPRO_GET_DASHBOARD_PROC";
 
 
-            OracleParameter paramName = new OracleParameter("P_CODE", OracleType.VarChar);
-            paramName.Direction = ParameterDirection.Input;
-            paramName.Value = sCode;
-            _cmdCommand.Parameters.Add(paramName);
+            OracleParameter paramCode = new OracleParameter("P_CODE", OracleType.VarChar);
+            paramCode.Direction = ParameterDirection.Input;
+            paramCode.Value = sCode;
+            _cmdCommand.Parameters.Add(paramCode);
 
 
             OracleParameter oracleParameter = new OracleParameter("P_REF_CUR", OracleType.Cursor);
@@ -356,10 +356,10 @@ namespace Mibera.WorkFlow.DAL.Charts
             _cmdCommand.CommandText = "WORKFLOW_MONITORING_PKG.DBPRO_PROC_PARAMS";
 
 
-            OracleParameter paramName = new OracleParameter("P_PROCNAME", OracleType.VarChar);
-            paramName.Direction = ParameterDirection.Input;
-            paramName.Value = procName;
-            _cmdCommand.Parameters.Add(paramName);
+            OracleParameter paramProcName = new OracleParameter("P_PROCNAME", OracleType.VarChar);
+            paramProcName.Direction = ParameterDirection.Input;
+            paramProcName.Value = procName;
+            _cmdCommand.Parameters.Add(paramProcName);
 
 
             OracleParameter oracleParameter = new OracleParameter("P_REF_CUR", OracleType.Cursor);
@@ -383,10 +383,10 @@ namespace Mibera.WorkFlow.DAL.Charts
             _cmdCommand.CommandText = "WORKFLOW_MONITORING_PKG.DBPRO_PARAM_NAME";
 
 
-            OracleParameter paramName = new OracleParameter("P_PROCNAME", OracleType.VarChar);
-            paramName.Direction = ParameterDirection.Input;
-            paramName.Value = procName;
-            _cmdCommand.Parameters.Add(paramName);
+            OracleParameter paramProcName = new OracleParameter("P_PROCNAME", OracleType.VarChar);
+            paramProcName.Direction = ParameterDirection.Input;
+            paramProcName.Value = procName;
+            _cmdCommand.Parameters.Add(paramProcName);
 
             OracleParameter param = new OracleParameter("P_PARAM", OracleType.VarChar);
             param.Direction = ParameterDirection.Input;
