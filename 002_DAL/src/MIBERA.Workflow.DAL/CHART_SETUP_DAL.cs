@@ -47,9 +47,7 @@ namespace Mibera.WorkFlow.DAL.Charts
             finally { _conConnection.Close(); }
 
             // Read Output Variables here
-            string Output = _cmdCommand.Parameters["P_ERR_MSG"].Value.ToString();
-
-            return (Output);
+            return _cmdCommand.Parameters["P_ERR_MSG"].Value.ToString();
         }
 
         public int Insert(int ID, string NAME, string QUERY, string CAM_SYS_CODE)
