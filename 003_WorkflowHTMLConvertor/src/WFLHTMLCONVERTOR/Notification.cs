@@ -7,23 +7,23 @@ namespace WFLHTMLCONVERTOR
     /// </summary>
     public class Notification
     {
-        private string nID;
+        private string sID;
         private string sFrom;
         private string sTo;
         private string sSubject;
         private string sBody;
         private string sImagePath;
-        private string oWorkflowID;
+        private string sWorkflowID;
         private string sActivityName;
         private int nDocumentID;
         private string sUserName;
         private NotificationBodyTemplate oBodyTemplate;
-        private DateTime _tCreationDate;
+        private DateTime dtCreationDate;
 
         public string ID
         {
-            get { return nID; }
-            set { nID = value; }
+            get { return sID; }
+            set { sID = value; }
         }
 
         public string From
@@ -56,8 +56,8 @@ namespace WFLHTMLCONVERTOR
         }
 
         public string WorkflowID { 
-            get {return oWorkflowID;} 
-            set {oWorkflowID = value;} 
+            get {return sWorkflowID;} 
+            set {sWorkflowID = value;} 
         }
         
         public string ActivityName { get { return sActivityName; } set { sActivityName = value; } }
@@ -68,6 +68,6 @@ namespace WFLHTMLCONVERTOR
 
         public NotificationBodyTemplate BodyTemplate { get { return oBodyTemplate; } set { oBodyTemplate = value; } }
 
-        public DateTime CreationDate { get { return _tCreationDate; } set { _tCreationDate = value; } }
+        public DateTime CreationDate { get { return dtCreationDate; } set { dtCreationDate = value; } }
     }
 }
