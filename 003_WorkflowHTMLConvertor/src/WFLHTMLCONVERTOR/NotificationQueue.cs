@@ -35,7 +35,7 @@ namespace WFLHTMLCONVERTOR
             row["DocumentID"] = DocumentID;
             row["UserName"] = UserName;
             row["BodyTemplate"] = (int)BodyTemplate;
-            row["IS_SEND"] = (int)0;
+            row["IS_SEND"] = 0;
             row["CREATION_DATE"] = DateTime.Now;
             dsNotification.Tables[0].Rows.Add(row);
         }
