@@ -133,7 +133,7 @@ namespace WFLHTMLCONVERTOR
                     ref bIsListen, ref bIsAssign, ref sActionTitle, oNotification.WorkflowID,
                     oNotification.ActivityName,oNotification.UserName);
                 HTMLConvertor.vLogProgress("       jab  user action   \n");
-                string formName = "";
+                string formHtml = "";
                 //form Image 
                 HTMLConvertor.vLogProgress("  before  checking the  image  \n");
                 HTMLConvertor.vLogProgress("  ####");
@@ -151,11 +151,11 @@ namespace WFLHTMLCONVERTOR
                 formImage.ContentDisposition.Inline = true;
                 formImage.ContentId = "1";
                 msg.Attachments.Add(formImage);
-                formName = formName + "<br/><img src='cid:" + formImage.ContentId +
+                formHtml = formHtml + "<br/><img src='cid:" + formImage.ContentId +
                                                 "'/>";
-                formName = formName + "<br/>";
+                formHtml = formHtml + "<br/>";
                 //Action
-                formName = formName ?? "";
+                formHtml = formHtml ?? "";
                 if (oNotification.BodyTemplate == NotificationBodyTemplate.ActionOrNotifiedTemplate)
                 {
                     oNotification.Body = oNotification.Body.Replace("{", "{{").Replace("}", "}}");
@@ -181,17 +181,17 @@ namespace WFLHTMLCONVERTOR
                             msg.Attachments.Add(rejectImage);
 
                             //Action Links
-                            formName = formName + "<br/>";
-                            formName = formName + "<table  cellspacing=\"0\" cellpadding=\"0\">";
+                            formHtml = formHtml + "<br/>";
+                            formHtml = formHtml + "<table  cellspacing=\"0\" cellpadding=\"0\">";
 
                             if (!string.IsNullOrEmpty(sActionTitle))
                             {
                                 string[] arrActionTitles = sActionTitle.Split('#');
-                                formName = formName + "<tr>";
+                                formHtml = formHtml + "<tr>";
 
                                 //Approve Cell 
-                                formName = formName + "<td style=''>";
-                                formName = formName + "<a href='" + string.Format(MIBERA.Workflow.Configuration.MiberaMailMsg.DummyPageVPathExternal,
+                                formHtml = formHtml + "<td style=''>";
+                                formHtml = formHtml + "<a href='" + string.Format(MIBERA.Workflow.Configuration.MiberaMailMsg.DummyPageVPathExternal,
                                         "action=approve&AT=" + arrActionTitles[0] + "&CD=" + oNotification.CreationDate +
                                         "&WFID=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.WorkflowID)) +
                                         "&ACTIVITY=" +
@@ -199,95 +199,95 @@ namespace WFLHTMLCONVERTOR
                                         "&DOCID=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.DocumentID.ToString())) +
                                         "&AUTUSER=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.UserName))) +
                                         "'><img src='cid:" + approveImage.ContentId + "' width='30px' height='30px' /></a>";
-                                formName = formName + "</td>";
+                                formHtml = formHtml + "</td>";
 
                                 //------
-                                formName = formName + "<td width='10'>";
-                                formName = formName + "</td>";
+                                formHtml = formHtml + "<td width='10'>";
+                                formHtml = formHtml + "</td>";
 
 
                                 //Reject Cell 
-                                formName = formName + "<td style=''>";
-                                formName = formName + "<a href='" + string.Format(MIBERA.Workflow.Configuration.MiberaMailMsg.DummyPageVPathExternal
+                                formHtml = formHtml + "<td style=''>";
+                                formHtml = formHtml + "<a href='" + string.Format(MIBERA.Workflow.Configuration.MiberaMailMsg.DummyPageVPathExternal
                                             , "action=Reject&AT=" + arrActionTitles[1] + "&CD=" + oNotification.CreationDate +
                                             "&WFID=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.WorkflowID)) +
                                             "&ACTIVITY=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.ActivityName)) +
                                             "&DOCID=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.DocumentID.ToString())) +
                                             "&AUTUSER=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.UserName))) +
                                             "'><img src='cid:" + rejectImage.ContentId + "' width='30px' height='30px' /></a>";
-                                formName = formName + "</td>";
-                                formName = formName + "</tr>";
+                                formHtml = formHtml + "</td>";
+                                formHtml = formHtml + "</tr>";
 
 
                                 // Action Labels
-                                formName = formName + "<tr>";
-                                formName = formName + "<td>";
-                                formName = formName +
+                                formHtml = formHtml + "<tr>";
+                                formHtml = formHtml + "<td>";
+                                formHtml = formHtml +
                                                 "<span id=\"lblApprove\" style=\"font-size:12px\">" + arrActionTitles[0] +
                                                 "</span>";
 
-                                formName = formName + "</td>";
+                                formHtml = formHtml + "</td>";
 
-                                formName = formName + "<td width='10'>";
-                                formName = formName + "</td>";
+                                formHtml = formHtml + "<td width='10'>";
+                                formHtml = formHtml + "</td>";
 
-                                formName = formName + "<td>";
-                                formName = formName +
+                                formHtml = formHtml + "<td>";
+                                formHtml = formHtml +
                                                 "<span id=\"lblReject\" style=\"font-size:12px\">" + arrActionTitles[1] +
                                                 "</span><br/>";
-                                formName = formName + "</td>";
-                                formName = formName + "</tr>";
+                                formHtml = formHtml + "</td>";
+                                formHtml = formHtml + "</tr>";
                             }
                             else
                             {
-                                formName = formName + "<tr>";
+                                formHtml = formHtml + "<tr>";
 
                                 //Approve Cell 
-                                formName = formName + "<td style=''>";
-                                formName = formName + "<a href='" + string.Format(MIBERA.Workflow.Configuration.MiberaMailMsg.DummyPageVPathExternal
+                                formHtml = formHtml + "<td style=''>";
+                                formHtml = formHtml + "<a href='" + string.Format(MIBERA.Workflow.Configuration.MiberaMailMsg.DummyPageVPathExternal
                                             , "action=approve&AT=Approve&CD=" + oNotification.CreationDate +
                                             "&WFID=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.WorkflowID)) +
                                             "&ACTIVITY=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.ActivityName)) +
                                             "&DOCID=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.DocumentID.ToString())) +
                                             "&AUTUSER=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.UserName))) +
                                             "'><img src='cid:" + approveImage.ContentId + "' width='30px' height='30px' /></a>";
-                                formName = formName + "</td>";
+                                formHtml = formHtml + "</td>";
 
                                 //------
-                                formName = formName + "<td width='10'>";
-                                formName = formName + "</td>";
+                                formHtml = formHtml + "<td width='10'>";
+                                formHtml = formHtml + "</td>";
 
 
                                 //Reject Cell 
-                                formName = formName + "<td style=''>";
-                                formName = formName + "<a href='" + string.Format(MIBERA.Workflow.Configuration.MiberaMailMsg.DummyPageVPathExternal
+                                formHtml = formHtml + "<td style=''>";
+                                formHtml = formHtml + "<a href='" + string.Format(MIBERA.Workflow.Configuration.MiberaMailMsg.DummyPageVPathExternal
                                                 , "action=Reject&AT=Reject&CD=" + oNotification.CreationDate +
                                                 "&WFID=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.WorkflowID)) +
                                                 "&ACTIVITY=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.ActivityName)) +
                                                 "&DOCID=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.DocumentID.ToString())) +
                                                 "&AUTUSER=" + HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.UserName))) +
                                                 "'><img src='cid:" + rejectImage.ContentId + "' width='30px' height='30px' /></a>";
-                                formName = formName + "</td>";
-                                formName = formName + "</tr>";
+                                formHtml = formHtml + "</td>";
+                                formHtml = formHtml + "</tr>";
 
 
                                 //Action Labels
-                                formName = formName + "<tr>";
-                                formName = formName + "<td >";
-                                formName = formName + "<span id=\"lblApprove\" style=\"font-size:12px\">Approve</span>";
+                                formHtml = formHtml + "<tr>";
+                                formHtml = formHtml + "<td >";
+                                formHtml = formHtml + "<span id=\"lblApprove\" style=\"font-size:12px\">Approve</span>";
 
-                                formName = formName + "</td>";
+                                formHtml = formHtml + "</td>";
 
-                                formName = formName + "<td width='10'>";
-                                formName = formName + "</td>";
+                                formHtml = formHtml + "<td width='10'>";
+                                formHtml = formHtml + "</td>";
 
-                                formName = formName + "<td >";
-                                formName = formName + "<span id=\"lblReject\" style=\"font-size:12px\">Reject</span><br/>";
-                                formName = formName + "</td>";
-                                formName = formName + "</tr>";
+                                formHtml = formHtml + "<td >";
+                                formHtml = formHtml + "<span id=\"lblReject\" style=\"font-size:12px\">Reject</span><br/>";
+                                formHtml = formHtml + "</td>";
+                                formHtml = formHtml + "</tr>";
                             }
 
-                            formName = formName + "</table>";
+                            formHtml = formHtml + "</table>";
                         }
                         else
                         {
@@ -309,10 +309,10 @@ namespace WFLHTMLCONVERTOR
                 }
 
                 //Attachments
-                formName += sDrawAttachments(oNotification.WorkflowID, HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.UserName)));
+                formHtml += sDrawAttachments(oNotification.WorkflowID, HttpUtility.UrlEncode(OBRITIX.Framework.Common.CRYPTO.Encrypt(oNotification.UserName)));
 
                 //Message
-                msg.Body = string.Format(oNotification.Body, formName).Replace("&apos;","'");
+                msg.Body = string.Format(oNotification.Body, formHtml).Replace("&apos;","'");
 
                 if (!MIBERA.Workflow.Configuration.MiberaMailMsg.IsExchange)
                 {
