@@ -415,36 +415,36 @@ namespace WFLHTMLCONVERTOR
         private static void GenerateFormImage(string formName, string UserName)
         {
             HTMLConvertor.vLogProgress("  INSIDE  GENERATE IMAGE FUNCTION");
-            string away = GetFormContent(MIBERA.Workflow.Configuration.MiberaMailMsg.DummyPageVPath.Replace("Process.aspx",
+            string formContent = GetFormContent(MIBERA.Workflow.Configuration.MiberaMailMsg.DummyPageVPath.Replace("Process.aspx",
                 "Process2.aspx"), formName, UserName);
-            if (!string.IsNullOrEmpty(away))
+            if (!string.IsNullOrEmpty(formContent))
             {
                 HTMLConvertor.vLogProgress("formContent = there is  a content in the file  ");
-                Regex oScriptBegining = new Regex(@"(?s)<\s?script.*?(/\s?>|<\s?/\s?script\s?>)",
+                Regex oScriptTag = new Regex(@"(?s)<\s?script.*?(/\s?>|<\s?/\s?script\s?>)",
                         RegexOptions.IgnorePatternWhitespace);
-                away = oScriptBegining.Replace(away, string.Empty);
-                oScriptBegining = new Regex(@"(?s)<\s?SCRIPT.*?(/\s?>|<\s?/\s?SCRIPT\s?>)",
+                formContent = oScriptTag.Replace(formContent, string.Empty);
+                oScriptTag = new Regex(@"(?s)<\s?SCRIPT.*?(/\s?>|<\s?/\s?SCRIPT\s?>)",
                         RegexOptions.IgnorePatternWhitespace);
-                away = oScriptBegining.Replace(away, string.Empty);
+                formContent = oScriptTag.Replace(formContent, string.Empty);
                 //Replacing <adsm:header main server control with its script code
-                if (away.IndexOf("<h3 id=\"bug_title\" style=\"text-align:center;color:blue\"> </h3>") != -1)
+                if (formContent.IndexOf("<h3 id=\"bug_title\" style=\"text-align:center;color:blue\"> </h3>") != -1)
                 {
-                    away = away.Replace("<h3 id=\"bug_title\" style=\"text-align:center;color:blue\"> </h3>", "<h3 id=\"bug_title\" style=\"text-align:center;color:blue\"><script type=\"text/javascript\">document.getElementById(\"bug_title\").innerHTML= document.title</script></h3>");
+                    formContent = formContent.Replace("<h3 id=\"bug_title\" style=\"text-align:center;color:blue\"> </h3>", "<h3 id=\"bug_title\" style=\"text-align:center;color:blue\"><script type=\"text/javascript\">document.getElementById(\"bug_title\").innerHTML= document.title</script></h3>");
                 }
-                else if (away.IndexOf("<h3 id=\"bug_title\" style=\"text-align:center;color:blue\"></h3>") != -1)
+                else if (formContent.IndexOf("<h3 id=\"bug_title\" style=\"text-align:center;color:blue\"></h3>") != -1)
                 {
-                    away = away.Replace("<h3 id=\"bug_title\" style=\"text-align:center;color:blue\"></h3>", "<h3 id=\"bug_title\" style=\"text-align:center;color:blue\"><script type=\"text/javascript\">document.getElementById(\"bug_title\").innerHTML= document.title</script></h3>");
+                    formContent = formContent.Replace("<h3 id=\"bug_title\" style=\"text-align:center;color:blue\"></h3>", "<h3 id=\"bug_title\" style=\"text-align:center;color:blue\"><script type=\"text/javascript\">document.getElementById(\"bug_title\").innerHTML= document.title</script></h3>");
                 }
                 else
                 {
                     //add as it no title found
-                    away += ' ';
+                    formContent += ' ';
                 }
 
                 string filePath = MIBERA.Workflow.Configuration.WebsiteConfig.WorkflowHtmlFormsPhysicalPath + "\\" +
                                     formName + "_Email.html";
                 HTMLConvertor.vLogProgress("Time Before Write File All Text : " + DateTime.Now.ToString());
-                System.IO.File.WriteAllText(filePath, away , Encoding.UTF8);
+                System.IO.File.WriteAllText(filePath, formContent , Encoding.UTF8);
                 HTMLConvertor.vLogProgress("Time After Write File All Text : " + DateTime.Now.ToString());
 
                 //Generate Image
