@@ -523,7 +523,7 @@ namespace WFLHTMLCONVERTOR
             string sCurrentAttachment = string.Empty;
             StringBuilder sbControl = new StringBuilder();
             sbControl.Append("</br></br><table style='width: 600px'><tr style='background: " + MIBERA.Workflow.Configuration.MiberaMailMsg.PanelEmailNotificationcolor + "'><td><span style='color: white; font-weight: bold'>Attachments</span></td></tr></table>");
-            bool bIsFound = true;
+            bool bNoneFound = true;
 
 
             for (int index = 0; index < documentTable.Rows.Count; index++)
@@ -536,10 +536,10 @@ namespace WFLHTMLCONVERTOR
 
                     for (int tmpAttachmentIndex = 0; tmpAttachmentIndex < sFullNameAttachments.Length; tmpAttachmentIndex++)
                     {
-                        bIsFound = false;
+                        bNoneFound = false;
                         sCurrentAttachment = System.IO.Path.GetFileName(sFullNameAttachments[tmpAttachmentIndex]);
                         sCurrentAttachment = sCurrentAttachment.Substring(0, sCurrentAttachment.Length - 7) + ":" + sCurrentAttachment.Substring(sCurrentAttachment.Length - 7, 7);
-                        sbControl.Append("<a href='" + String.Format(MIBERA.Workflow.Configuration.MiberaMailMsg.DummyPageVPathExternal, "action=viewattachment&" + "AUTUSER=" + sAuthorizedUser + "&imageSrc=" + HttpUtility.UrlEncode(sFullNameAttachments[tmpAttachmentIndex]) + "'>" + sGetAttachemntName(sCurrentAttachment) + "</a>&nbsp;&nbsp;"));
+                        sbControl.Append("<a href='" + String.Format(MIBERA.Workflow.Configuration.MiberaMailMsg.DummyPageVPathExternal, "action=viewattachment&" + "AUTUSER=" + sAuthorizedUser + "&imageSrc=" + HttpUtility.UrlEncode(sFullNameAttachments[tmpAttachmentIndex]) + "'>" + sGetAttachmentName(sCurrentAttachment) + "</a>&nbsp;&nbsp;"));
                     }
                     sbControl.Append("&nbsp;&nbsp;");
                     sbControl.Append("By " + documentTable.Rows[index]["user_name"].ToString() + " on " + documentTable.Rows[index]["creation_date"].ToString());
@@ -547,7 +547,7 @@ namespace WFLHTMLCONVERTOR
                 }
             }
 
-            if (bIsFound)
+            if (bNoneFound)
             {
                 sbControl.Append("<p>No attachments found.</p>");
             }
@@ -565,7 +565,7 @@ namespace WFLHTMLCONVERTOR
         /// </summary>
         /// <param name="attachmentName"></param>
         /// <returns></returns>
-        private static string sGetAttachemntName(string attachmentName)
+        private static string sGetAttachmentName(string attachmentName)
         {
             return (!string.IsNullOrEmpty(attachmentName)) ? attachmentName.Split('[')[0] + "." + attachmentName.Split('.')[attachmentName.Split('.').Length - 1] : "Not Found";
         }
