@@ -154,10 +154,10 @@ namespace Mibera.WorkFlow.DAL.FormBuilder
             lang.Value = nLang;
             _cmdCommand.Parameters.Add(lang);
 
-            OracleParameter ulr = new OracleParameter("P_URL", OracleType.VarChar);
-            ulr.Direction = ParameterDirection.Input;
-            ulr.Value = url;
-            _cmdCommand.Parameters.Add(ulr);
+            OracleParameter parUrl = new OracleParameter("P_URL", OracleType.VarChar);
+            parUrl.Direction = ParameterDirection.Input;
+            parUrl.Value = url;
+            _cmdCommand.Parameters.Add(parUrl);
 
             OracleParameter icon = new OracleParameter("P_IconPath", OracleType.VarChar);
             icon.Direction = ParameterDirection.Input;
@@ -219,10 +219,10 @@ namespace Mibera.WorkFlow.DAL.FormBuilder
             lang.Value = nLang;
             _cmdCommand.Parameters.Add(lang);
 
-            OracleParameter ulr = new OracleParameter("P_URL", OracleType.VarChar);
-            ulr.Direction = ParameterDirection.Input;
-            ulr.Value = url;
-            _cmdCommand.Parameters.Add(ulr);
+            OracleParameter parUrl = new OracleParameter("P_URL", OracleType.VarChar);
+            parUrl.Direction = ParameterDirection.Input;
+            parUrl.Value = url;
+            _cmdCommand.Parameters.Add(parUrl);
             
             if (!string.IsNullOrEmpty(iconPath))
             {
