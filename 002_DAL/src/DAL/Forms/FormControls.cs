@@ -62,10 +62,10 @@ namespace Mibera.WorkFlow.DAL.FormBuilder
             tabname.Value = tabName;
             _cmdCommand.Parameters.Add(tabname);
 
-            OracleParameter createdBy = new OracleParameter("P_UserName", OracleType.VarChar);
-            createdBy.Direction = ParameterDirection.Input;
-            createdBy.Value = userName;
-            _cmdCommand.Parameters.Add(createdBy);
+            OracleParameter modifiedBy = new OracleParameter("P_UserName", OracleType.VarChar);
+            modifiedBy.Direction = ParameterDirection.Input;
+            modifiedBy.Value = userName;
+            _cmdCommand.Parameters.Add(modifiedBy);
 
 
             OracleParameter tabID = new OracleParameter("P_TabCode", OracleType.Number);
@@ -273,10 +273,10 @@ namespace Mibera.WorkFlow.DAL.FormBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_deleteForm";
 
-            OracleParameter name = new OracleParameter("P_CODE", OracleType.Number);
-            name.Direction = ParameterDirection.Input;
-            name.Value = code;
-            _cmdCommand.Parameters.Add(name);
+            OracleParameter parCode = new OracleParameter("P_CODE", OracleType.Number);
+            parCode.Direction = ParameterDirection.Input;
+            parCode.Value = code;
+            _cmdCommand.Parameters.Add(parCode);
 
             _conConnection.Open();
 
