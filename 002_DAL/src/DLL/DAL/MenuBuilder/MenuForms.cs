@@ -37,22 +37,22 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_FillLBForms";
 
-            OracleParameter lastLogonOP = new OracleParameter("P_menuID", OracleType.Number);
-            lastLogonOP.Direction = ParameterDirection.Input;
+            OracleParameter p_MenuID = new OracleParameter("P_menuID", OracleType.Number);
+            p_MenuID.Direction = ParameterDirection.Input;
             if (menuID.ToString() == "MIBERA Workflow")
             {
-                lastLogonOP.Value = -1;
+                p_MenuID.Value = -1;
             }
             else
             {
-                lastLogonOP.Value = menuID;
+                p_MenuID.Value = menuID;
             }
-            _cmdCommand.Parameters.Add(lastLogonOP);
+            _cmdCommand.Parameters.Add(p_MenuID);
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -76,10 +76,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_FillLBFreeForms";
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -103,10 +103,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.DBP_ALL_MENUS_FORMS";
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -130,15 +130,15 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.DBP_USER_MENUS_FORMS";
 
-            OracleParameter lastLogonOP = new OracleParameter("P_USERNAME", OracleType.VarChar);
-            lastLogonOP.Direction = ParameterDirection.Input;
-            lastLogonOP.Value = username;
-            _cmdCommand.Parameters.Add(lastLogonOP);
+            OracleParameter p_UserName = new OracleParameter("P_USERNAME", OracleType.VarChar);
+            p_UserName.Direction = ParameterDirection.Input;
+            p_UserName.Value = username;
+            _cmdCommand.Parameters.Add(p_UserName);
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -160,15 +160,15 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_AddMenuForm";
 
-            OracleParameter insertOP = new OracleParameter("P_menuId", OracleType.Number);
-            insertOP.Direction = ParameterDirection.Input;
-            insertOP.Value = menuId;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_MenuId = new OracleParameter("P_menuId", OracleType.Number);
+            p_MenuId.Direction = ParameterDirection.Input;
+            p_MenuId.Value = menuId;
+            _cmdCommand.Parameters.Add(p_MenuId);
 
-            OracleParameter lastLogonOP = new OracleParameter("P_formCode", OracleType.Number);
-            lastLogonOP.Direction = ParameterDirection.Input;
-            lastLogonOP.Value = formCode;
-            _cmdCommand.Parameters.Add(lastLogonOP); 
+            OracleParameter p_FormCode = new OracleParameter("P_formCode", OracleType.Number);
+            p_FormCode.Direction = ParameterDirection.Input;
+            p_FormCode.Value = formCode;
+            _cmdCommand.Parameters.Add(p_FormCode); 
 
             try
             {
@@ -193,10 +193,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_ReleaseForms";
 
-            OracleParameter lastLogonOP = new OracleParameter("P_formCode", OracleType.Number);
-            lastLogonOP.Direction = ParameterDirection.Input;
-            lastLogonOP.Value = formCode;
-            _cmdCommand.Parameters.Add(lastLogonOP);
+            OracleParameter p_FormCode = new OracleParameter("P_formCode", OracleType.Number);
+            p_FormCode.Direction = ParameterDirection.Input;
+            p_FormCode.Value = formCode;
+            _cmdCommand.Parameters.Add(p_FormCode);
 
             _conConnection.Open();
             _cmdCommand.ExecuteNonQuery();
@@ -215,15 +215,15 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetParentMenu";
 
-            OracleParameter lastLogonOP = new OracleParameter("P_UserName", OracleType.VarChar);
-            lastLogonOP.Direction = ParameterDirection.Input;
-            lastLogonOP.Value = userName;
-            _cmdCommand.Parameters.Add(lastLogonOP);
+            OracleParameter p_UserName = new OracleParameter("P_UserName", OracleType.VarChar);
+            p_UserName.Direction = ParameterDirection.Input;
+            p_UserName.Value = userName;
+            _cmdCommand.Parameters.Add(p_UserName);
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -246,10 +246,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetAllParentMenu";
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -272,15 +272,15 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetChildMenus";
 
-            OracleParameter lastLogonOP = new OracleParameter("P_UserName", OracleType.VarChar);
-            lastLogonOP.Direction = ParameterDirection.Input;
-            lastLogonOP.Value = userName;
-            _cmdCommand.Parameters.Add(lastLogonOP);
+            OracleParameter p_UserName = new OracleParameter("P_UserName", OracleType.VarChar);
+            p_UserName.Direction = ParameterDirection.Input;
+            p_UserName.Value = userName;
+            _cmdCommand.Parameters.Add(p_UserName);
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -303,10 +303,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetAllChildMenus";
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -329,15 +329,15 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetMenusForms";
 
-            OracleParameter lastLogonOP = new OracleParameter("P_UserName", OracleType.VarChar);
-            lastLogonOP.Direction = ParameterDirection.Input;
-            lastLogonOP.Value = userName;
-            _cmdCommand.Parameters.Add(lastLogonOP);
+            OracleParameter p_UserName = new OracleParameter("P_UserName", OracleType.VarChar);
+            p_UserName.Direction = ParameterDirection.Input;
+            p_UserName.Value = userName;
+            _cmdCommand.Parameters.Add(p_UserName);
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -426,10 +426,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             p_formId.Value = formId;
             _cmdCommand.Parameters.Add(p_formId);
 
-            OracleParameter insertOP = new OracleParameter("P_REF_CUR", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("P_REF_CUR", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -1106,10 +1106,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             p_formId.Value = menuID;
             _cmdCommand.Parameters.Add(p_formId);
 
-            OracleParameter insertOP = new OracleParameter("P_REF_CUR", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("P_REF_CUR", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -1242,10 +1242,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             p_MenuID.Value = menuID;
             _cmdCommand.Parameters.Add(p_MenuID);
 
-            OracleParameter insertOP = new OracleParameter("P_REF_CUR", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("P_REF_CUR", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             OpenConnection();
             reader = _cmdCommand.ExecuteReader();
@@ -1284,10 +1284,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             p_MenuID.Value = menuID;
             _cmdCommand.Parameters.Add(p_MenuID);
 
-            OracleParameter insertOP = new OracleParameter("P_REF_CUR", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("P_REF_CUR", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             OpenConnection();
             reader = _cmdCommand.ExecuteReader();
