@@ -590,9 +590,9 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.Connection = _conConnection;
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetAllMenus";
-            OracleParameter p_MenuID = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
-            p_MenuID.Direction = ParameterDirection.Output;
-            p_MenuID.Value = null;
+            OracleParameter p_ref_cur = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -622,9 +622,9 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             p_MenuId.Direction = ParameterDirection.Input;
             p_MenuId.Value = menuId;
 
-            OracleParameter p_MenuID = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
-            p_MenuID.Direction = ParameterDirection.Output;
-            p_MenuID.Value = null;
+            OracleParameter p_ref_cur = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -650,13 +650,13 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetAllMenus";
 
-            OracleParameter p_MenuId = _cmdCommand.Parameters.Add(new OracleParameter("P_UserName", OracleType.VarChar));
-            p_MenuId.Direction = ParameterDirection.Input;
-            p_MenuId.Value = userName;
+            OracleParameter p_UserName = _cmdCommand.Parameters.Add(new OracleParameter("P_UserName", OracleType.VarChar));
+            p_UserName.Direction = ParameterDirection.Input;
+            p_UserName.Value = userName;
 
-            OracleParameter p_MenuID = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
-            p_MenuID.Direction = ParameterDirection.Output;
-            p_MenuID.Value = null;
+            OracleParameter p_ref_cur = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -685,9 +685,9 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             p_nodeID.Direction = ParameterDirection.Input;
             p_nodeID.Value = menuID;
 
-            OracleParameter p_MenuID = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
-            p_MenuID.Direction = ParameterDirection.Output;
-            p_MenuID.Value = null;
+            OracleParameter p_ref_cur = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -1002,9 +1002,9 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
 
             if (!string.IsNullOrEmpty(userName))
             {
-                OracleParameter p_MenuID = _cmdCommand.Parameters.Add(new OracleParameter("P_UserName", OracleType.VarChar));
-                p_MenuID.Direction = ParameterDirection.Input;
-                p_MenuID.Value = userName;            
+                OracleParameter p_UserName = _cmdCommand.Parameters.Add(new OracleParameter("P_UserName", OracleType.VarChar));
+                p_UserName.Direction = ParameterDirection.Input;
+                p_UserName.Value = userName;            
             }
             OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
             p_ref_cur.Direction = ParameterDirection.Output;
@@ -1101,10 +1101,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetMenuGroups";
 
-            OracleParameter p_formId = new OracleParameter("P_MenuID", OracleType.Number);
-            p_formId.Direction = ParameterDirection.Input;
-            p_formId.Value = menuID;
-            _cmdCommand.Parameters.Add(p_formId);
+            OracleParameter p_MenuID = new OracleParameter("P_MenuID", OracleType.Number);
+            p_MenuID.Direction = ParameterDirection.Input;
+            p_MenuID.Value = menuID;
+            _cmdCommand.Parameters.Add(p_MenuID);
 
             OracleParameter p_ref_cur = new OracleParameter("P_REF_CUR", OracleType.Cursor);
             p_ref_cur.Direction = ParameterDirection.Output;
@@ -1279,10 +1279,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
 
             OracleDataReader reader;
 
-            OracleParameter p_MenuID = new OracleParameter("P_FormID", OracleType.Number);
-            p_MenuID.Direction = ParameterDirection.Input;
-            p_MenuID.Value = menuID;
-            _cmdCommand.Parameters.Add(p_MenuID);
+            OracleParameter p_FormID = new OracleParameter("P_FormID", OracleType.Number);
+            p_FormID.Direction = ParameterDirection.Input;
+            p_FormID.Value = menuID;
+            _cmdCommand.Parameters.Add(p_FormID);
 
             OracleParameter p_ref_cur = new OracleParameter("P_REF_CUR", OracleType.Cursor);
             p_ref_cur.Direction = ParameterDirection.Output;
@@ -1326,9 +1326,9 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             p_parentID.Direction = ParameterDirection.Input;
             p_parentID.Value = parentID;
 
-            OracleParameter p_MenuID = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
-            p_MenuID.Direction = ParameterDirection.Output;
-            p_MenuID.Value = null;
+            OracleParameter p_ref_cur = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
