@@ -76,9 +76,9 @@ namespace Mibera.WorkFlow.DAL.UserSide
             attachmentParam.Direction = ParameterDirection.Input;
             attachmentParam.Value = attachmentsFilesNames;
 
-            OracleParameter sActionTitle = command.Parameters.Add("P_ACTION_TITLE", OracleType.VarChar);
-            sActionTitle.Direction = ParameterDirection.Input;
-            sActionTitle.Value = string.Empty;
+            OracleParameter actionTitleParam = command.Parameters.Add("P_ACTION_TITLE", OracleType.VarChar);
+            actionTitleParam.Direction = ParameterDirection.Input;
+            actionTitleParam.Value = string.Empty;
 
 
             OracleParameter outputParam = command.Parameters.Add("P_ID", OracleType.Number);
@@ -188,13 +188,13 @@ namespace Mibera.WorkFlow.DAL.UserSide
             {
                 sLang = "Ar";
             }
-            OracleParameter sActionTitelParam = command.Parameters.Add("P_ACTION_TITLE", OracleType.VarChar);
-            sActionTitelParam.Direction = ParameterDirection.Input;
-            sActionTitelParam.Value = sActionTitle;
+            OracleParameter actionTitleParam = command.Parameters.Add("P_ACTION_TITLE", OracleType.VarChar);
+            actionTitleParam.Direction = ParameterDirection.Input;
+            actionTitleParam.Value = sActionTitle;
 
-            OracleParameter sLang1 = command.Parameters.Add("P_Lang", OracleType.VarChar);
-            sLang1.Direction = ParameterDirection.Input;
-            sLang1.Value = sLang;
+            OracleParameter langParam = command.Parameters.Add("P_Lang", OracleType.VarChar);
+            langParam.Direction = ParameterDirection.Input;
+            langParam.Value = sLang;
 
             OracleParameter outputParam = command.Parameters.Add("P_ID", OracleType.Number);
             outputParam.Direction = ParameterDirection.Output;
