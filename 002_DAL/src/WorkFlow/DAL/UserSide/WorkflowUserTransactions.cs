@@ -851,7 +851,7 @@ namespace Mibera.WorkFlow.DAL.UserSide
         /// <returns></returns>
         public int GetMenuNameFromTaskID(string task_ID)
         {
-            int iWorkflowDocumentID = -1;
+            int iMenuID = -1;
             connection = new OracleConnection();
             command = new OracleCommand();
 
@@ -874,13 +874,13 @@ namespace Mibera.WorkFlow.DAL.UserSide
 
                 if (command.Parameters["P_WFL_MENU_ID"].Value != DBNull.Value)
                 {
-                    iWorkflowDocumentID = Convert.ToInt32(command.Parameters["P_WFL_MENU_ID"].Value);
+                    iMenuID = Convert.ToInt32(command.Parameters["P_WFL_MENU_ID"].Value);
 
                 }
             }
             catch (Exception)
             {
-                iWorkflowDocumentID = -1;
+                iMenuID = -1;
             }
             finally
             {
@@ -888,7 +888,7 @@ namespace Mibera.WorkFlow.DAL.UserSide
                     if (connection.State != ConnectionState.Closed)
                         connection.Close();
             }
-            return iWorkflowDocumentID;
+            return iMenuID;
         }
 
 
