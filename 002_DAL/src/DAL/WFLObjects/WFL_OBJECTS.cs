@@ -131,7 +131,7 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
 
             _MODIFIED_BY = _cmdCommand.Parameters.Add("P_MODIFIED_BY", OracleType.VarChar);
             _MODIFIED_BY.Direction = ParameterDirection.Input;
-            _MODIFIED_BY.Value = (object)MODIFIED_BY == null ? (object)DBNull.Value : MODIFIED_BY;
+            _MODIFIED_BY.Value = MODIFIED_BY == null ? (object)DBNull.Value : MODIFIED_BY;
             
 
             _CREATION_DATE = _cmdCommand.Parameters.Add("P_CREATION_DATE", OracleType.DateTime);
@@ -340,7 +340,7 @@ ID = Convert.ToInt32(_dtrDataReader["ID"]);
 
             _MODIFIED_BY = _cmdCommand.Parameters.Add("P_MODIFIED_BY", OracleType.VarChar);
             _MODIFIED_BY.Direction = ParameterDirection.Input;
-            _MODIFIED_BY.Value = (object)MODIFIED_BY == null ? (object)DBNull.Value : MODIFIED_BY;
+            _MODIFIED_BY.Value = MODIFIED_BY == null ? (object)DBNull.Value : MODIFIED_BY;
 
 
 
@@ -395,7 +395,7 @@ ID = Convert.ToInt32(_dtrDataReader["ID"]);
 
             _MODIFIED_BY = _cmdCommand.Parameters.Add("P_MODIFIED_BY", OracleType.VarChar);
             _MODIFIED_BY.Direction = ParameterDirection.Input;
-            _MODIFIED_BY.Value = (object)MODIFIED_BY == null ? (object)DBNull.Value : MODIFIED_BY;
+            _MODIFIED_BY.Value = MODIFIED_BY == null ? (object)DBNull.Value : MODIFIED_BY;
 
             _IS_VALID = _cmdCommand.Parameters.Add("P_IS_VALID", OracleType.Number);
             _IS_VALID.Direction = ParameterDirection.Input;

@@ -205,7 +205,7 @@ ID = Convert.ToInt32(_dtrDataReader["ID"]);
             //Add actual parameters to command object
             _WFL_OBJ_ID = _cmdCommand.Parameters.Add("P_WFL_OBJ_ID", OracleType.Number);
             _WFL_OBJ_ID.Direction = ParameterDirection.Input;
-            _WFL_OBJ_ID.Value = (object)WFL_OBJ_ID == null ? (object)DBNull.Value : WFL_OBJ_ID;
+            _WFL_OBJ_ID.Value = WFL_OBJ_ID == null ? (object)DBNull.Value : WFL_OBJ_ID;
             
 
             //Output parameters
