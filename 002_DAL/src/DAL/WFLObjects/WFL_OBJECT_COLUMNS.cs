@@ -47,8 +47,7 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             _conConnection.Open();
             try { _cmdCommand.ExecuteNonQuery(); }
             finally { _conConnection.Close(); }
-            string ret = _cmdCommand.Parameters["P_ERR_MSG"].Value.ToString();
-            return ret;
+            return _cmdCommand.Parameters["P_ERR_MSG"].Value.ToString();
         }
 
         /// <summary>
@@ -57,7 +56,6 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
         public int Insert(int WFL_TBL_ID, int WFL_OBJ_ID, string COLUMN_ALIAS, string COLUMN_NAME, int ID, 
             int IS_PRIMARY, int CREATED_BY)
         {
-            int ret = 0;
             _conConnection = new OracleConnection();
             _cmdCommand = new OracleCommand();
             _conConnection.ConnectionString = _ConnectionString;
@@ -89,8 +87,7 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             _conConnection.Open();
             try { _cmdCommand.ExecuteNonQuery(); }
             finally { _conConnection.Close(); }
-            ret = Convert.ToInt32(_cmdCommand.Parameters["P_ID"].Value);
-            return ret;
+            return Convert.ToInt32(_cmdCommand.Parameters["P_ID"].Value);
         }
 
         /// <summary>

@@ -44,8 +44,7 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             _conConnection.Open();
             try { _cmdCommand.ExecuteNonQuery(); }
             finally { _conConnection.Close(); }
-            string ret = _cmdCommand.Parameters["P_ERR_MSG"].Value.ToString();
-            return ret;
+            return _cmdCommand.Parameters["P_ERR_MSG"].Value.ToString();
         }
 
         /// <summary>
