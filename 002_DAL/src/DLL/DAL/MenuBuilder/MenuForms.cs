@@ -37,22 +37,22 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_FillLBForms";
 
-            OracleParameter lastLogonOP = new OracleParameter("P_menuID", OracleType.Number);
-            lastLogonOP.Direction = ParameterDirection.Input;
+            OracleParameter p_MenuID = new OracleParameter("P_menuID", OracleType.Number);
+            p_MenuID.Direction = ParameterDirection.Input;
             if (menuID.ToString() == "MIBERA Workflow")
             {
-                lastLogonOP.Value = -1;
+                p_MenuID.Value = -1;
             }
             else
             {
-                lastLogonOP.Value = menuID;
+                p_MenuID.Value = menuID;
             }
-            _cmdCommand.Parameters.Add(lastLogonOP);
+            _cmdCommand.Parameters.Add(p_MenuID);
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -76,10 +76,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_FillLBFreeForms";
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -103,10 +103,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.DBP_ALL_MENUS_FORMS";
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -130,15 +130,15 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.DBP_USER_MENUS_FORMS";
 
-            OracleParameter lastLogonOP = new OracleParameter("P_USERNAME", OracleType.VarChar);
-            lastLogonOP.Direction = ParameterDirection.Input;
-            lastLogonOP.Value = username;
-            _cmdCommand.Parameters.Add(lastLogonOP);
+            OracleParameter p_UserName = new OracleParameter("P_USERNAME", OracleType.VarChar);
+            p_UserName.Direction = ParameterDirection.Input;
+            p_UserName.Value = username;
+            _cmdCommand.Parameters.Add(p_UserName);
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -160,15 +160,15 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_AddMenuForm";
 
-            OracleParameter insertOP = new OracleParameter("P_menuId", OracleType.Number);
-            insertOP.Direction = ParameterDirection.Input;
-            insertOP.Value = menuId;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_MenuId = new OracleParameter("P_menuId", OracleType.Number);
+            p_MenuId.Direction = ParameterDirection.Input;
+            p_MenuId.Value = menuId;
+            _cmdCommand.Parameters.Add(p_MenuId);
 
-            OracleParameter lastLogonOP = new OracleParameter("P_formCode", OracleType.Number);
-            lastLogonOP.Direction = ParameterDirection.Input;
-            lastLogonOP.Value = formCode;
-            _cmdCommand.Parameters.Add(lastLogonOP); 
+            OracleParameter p_FormCode = new OracleParameter("P_formCode", OracleType.Number);
+            p_FormCode.Direction = ParameterDirection.Input;
+            p_FormCode.Value = formCode;
+            _cmdCommand.Parameters.Add(p_FormCode); 
 
             try
             {
@@ -193,10 +193,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_ReleaseForms";
 
-            OracleParameter lastLogonOP = new OracleParameter("P_formCode", OracleType.Number);
-            lastLogonOP.Direction = ParameterDirection.Input;
-            lastLogonOP.Value = formCode;
-            _cmdCommand.Parameters.Add(lastLogonOP);
+            OracleParameter p_FormCode = new OracleParameter("P_formCode", OracleType.Number);
+            p_FormCode.Direction = ParameterDirection.Input;
+            p_FormCode.Value = formCode;
+            _cmdCommand.Parameters.Add(p_FormCode);
 
             _conConnection.Open();
             _cmdCommand.ExecuteNonQuery();
@@ -215,15 +215,15 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetParentMenu";
 
-            OracleParameter lastLogonOP = new OracleParameter("P_UserName", OracleType.VarChar);
-            lastLogonOP.Direction = ParameterDirection.Input;
-            lastLogonOP.Value = userName;
-            _cmdCommand.Parameters.Add(lastLogonOP);
+            OracleParameter p_UserName = new OracleParameter("P_UserName", OracleType.VarChar);
+            p_UserName.Direction = ParameterDirection.Input;
+            p_UserName.Value = userName;
+            _cmdCommand.Parameters.Add(p_UserName);
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -246,10 +246,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetAllParentMenu";
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -272,15 +272,15 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetChildMenus";
 
-            OracleParameter lastLogonOP = new OracleParameter("P_UserName", OracleType.VarChar);
-            lastLogonOP.Direction = ParameterDirection.Input;
-            lastLogonOP.Value = userName;
-            _cmdCommand.Parameters.Add(lastLogonOP);
+            OracleParameter p_UserName = new OracleParameter("P_UserName", OracleType.VarChar);
+            p_UserName.Direction = ParameterDirection.Input;
+            p_UserName.Value = userName;
+            _cmdCommand.Parameters.Add(p_UserName);
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -303,10 +303,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetAllChildMenus";
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -329,15 +329,15 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetMenusForms";
 
-            OracleParameter lastLogonOP = new OracleParameter("P_UserName", OracleType.VarChar);
-            lastLogonOP.Direction = ParameterDirection.Input;
-            lastLogonOP.Value = userName;
-            _cmdCommand.Parameters.Add(lastLogonOP);
+            OracleParameter p_UserName = new OracleParameter("P_UserName", OracleType.VarChar);
+            p_UserName.Direction = ParameterDirection.Input;
+            p_UserName.Value = userName;
+            _cmdCommand.Parameters.Add(p_UserName);
 
-            OracleParameter insertOP = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -426,10 +426,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             p_formId.Value = formId;
             _cmdCommand.Parameters.Add(p_formId);
 
-            OracleParameter insertOP = new OracleParameter("P_REF_CUR", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("P_REF_CUR", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -590,9 +590,9 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.Connection = _conConnection;
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetAllMenus";
-            OracleParameter p_MenuID = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
-            p_MenuID.Direction = ParameterDirection.Output;
-            p_MenuID.Value = null;
+            OracleParameter p_ref_cur = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -622,9 +622,9 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             p_MenuId.Direction = ParameterDirection.Input;
             p_MenuId.Value = menuId;
 
-            OracleParameter p_MenuID = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
-            p_MenuID.Direction = ParameterDirection.Output;
-            p_MenuID.Value = null;
+            OracleParameter p_ref_cur = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -650,13 +650,13 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetAllMenus";
 
-            OracleParameter p_MenuId = _cmdCommand.Parameters.Add(new OracleParameter("P_UserName", OracleType.VarChar));
-            p_MenuId.Direction = ParameterDirection.Input;
-            p_MenuId.Value = userName;
+            OracleParameter p_UserName = _cmdCommand.Parameters.Add(new OracleParameter("P_UserName", OracleType.VarChar));
+            p_UserName.Direction = ParameterDirection.Input;
+            p_UserName.Value = userName;
 
-            OracleParameter p_MenuID = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
-            p_MenuID.Direction = ParameterDirection.Output;
-            p_MenuID.Value = null;
+            OracleParameter p_ref_cur = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -685,9 +685,9 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             p_nodeID.Direction = ParameterDirection.Input;
             p_nodeID.Value = menuID;
 
-            OracleParameter p_MenuID = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
-            p_MenuID.Direction = ParameterDirection.Output;
-            p_MenuID.Value = null;
+            OracleParameter p_ref_cur = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -1002,9 +1002,9 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
 
             if (!string.IsNullOrEmpty(userName))
             {
-                OracleParameter p_MenuID = _cmdCommand.Parameters.Add(new OracleParameter("P_UserName", OracleType.VarChar));
-                p_MenuID.Direction = ParameterDirection.Input;
-                p_MenuID.Value = userName;            
+                OracleParameter p_UserName = _cmdCommand.Parameters.Add(new OracleParameter("P_UserName", OracleType.VarChar));
+                p_UserName.Direction = ParameterDirection.Input;
+                p_UserName.Value = userName;            
             }
             OracleParameter p_ref_cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
             p_ref_cur.Direction = ParameterDirection.Output;
@@ -1101,15 +1101,15 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_FORM.dbp_GetMenuGroups";
 
-            OracleParameter p_formId = new OracleParameter("P_MenuID", OracleType.Number);
-            p_formId.Direction = ParameterDirection.Input;
-            p_formId.Value = menuID;
-            _cmdCommand.Parameters.Add(p_formId);
+            OracleParameter p_MenuID = new OracleParameter("P_MenuID", OracleType.Number);
+            p_MenuID.Direction = ParameterDirection.Input;
+            p_MenuID.Value = menuID;
+            _cmdCommand.Parameters.Add(p_MenuID);
 
-            OracleParameter insertOP = new OracleParameter("P_REF_CUR", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("P_REF_CUR", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -1242,10 +1242,10 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             p_MenuID.Value = menuID;
             _cmdCommand.Parameters.Add(p_MenuID);
 
-            OracleParameter insertOP = new OracleParameter("P_REF_CUR", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("P_REF_CUR", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             OpenConnection();
             reader = _cmdCommand.ExecuteReader();
@@ -1279,15 +1279,15 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
 
             OracleDataReader reader;
 
-            OracleParameter p_MenuID = new OracleParameter("P_FormID", OracleType.Number);
-            p_MenuID.Direction = ParameterDirection.Input;
-            p_MenuID.Value = menuID;
-            _cmdCommand.Parameters.Add(p_MenuID);
+            OracleParameter p_FormID = new OracleParameter("P_FormID", OracleType.Number);
+            p_FormID.Direction = ParameterDirection.Input;
+            p_FormID.Value = menuID;
+            _cmdCommand.Parameters.Add(p_FormID);
 
-            OracleParameter insertOP = new OracleParameter("P_REF_CUR", OracleType.Cursor);
-            insertOP.Direction = ParameterDirection.Output;
-            insertOP.Value = null;
-            _cmdCommand.Parameters.Add(insertOP);
+            OracleParameter p_ref_cur = new OracleParameter("P_REF_CUR", OracleType.Cursor);
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
+            _cmdCommand.Parameters.Add(p_ref_cur);
 
             OpenConnection();
             reader = _cmdCommand.ExecuteReader();
@@ -1326,9 +1326,9 @@ namespace Mibera.WorkFlow.DAL.MenuBuilder
             p_parentID.Direction = ParameterDirection.Input;
             p_parentID.Value = parentID;
 
-            OracleParameter p_MenuID = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
-            p_MenuID.Direction = ParameterDirection.Output;
-            p_MenuID.Value = null;
+            OracleParameter p_ref_cur = _cmdCommand.Parameters.Add(new OracleParameter("p_ref_cur", OracleType.Cursor));
+            p_ref_cur.Direction = ParameterDirection.Output;
+            p_ref_cur.Value = null;
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
