@@ -16,7 +16,7 @@ namespace WFLHTMLCONVERTOR
         private DataSet dsNotification = null;
         public NotificationQueue()
         {
-            CreateFile();
+            LoadQueue();
             sbDeleted = new StringBuilder();
         }
 
@@ -340,7 +340,7 @@ namespace WFLHTMLCONVERTOR
 
         #region Miscellaneous
 
-        private void CreateFile()
+        private void LoadQueue()
         {
             dsNotification = new DataSet("Notifications");
             dsNotification.Load();
