@@ -134,8 +134,6 @@ namespace WFLHTMLCONVERTOR
 
                     List<string> imagesToDelete = new List<string>();
 
-                    StringBuilder errorMSG = new StringBuilder();
-
                     foreach (Notification oEmail in nq)
                     {
                         try
@@ -147,8 +145,6 @@ namespace WFLHTMLCONVERTOR
 
                             imagesToDelete.Add(WebsiteConfig.WorkflowHtmlFormsPhysicalPath + @"\" + oEmail.ImagePath.Split('#')[0] + ".png");
 
-                            errorMSG.Append(oEmail.ID);
-
                             nq.Dequeue(oEmail.ID);
 
                         }
@@ -159,11 +155,7 @@ namespace WFLHTMLCONVERTOR
                                 ex.Message, ex.StackTrace, "");
 
 
-                            bool exception = ex.Message.Contains("4.7.0 Too many messages.");
-
-
-
-                            if (!exception)
+                            if (!ex.Message.Contains("4.7.0 Too many messages."))
                             {
                                 oEmail.ID.WriteError(2);
                             }
@@ -178,9 +170,7 @@ namespace WFLHTMLCONVERTOR
 
                         foreach (string image in imagesToDelete)
                         {
-                            errorMSG.Append(image);
                             File.Delete(image);
-                            errorMSG.Append("After Delete");
                         }
 
                         // Alterações gravadas apenas deois de poder apagar as imagens
