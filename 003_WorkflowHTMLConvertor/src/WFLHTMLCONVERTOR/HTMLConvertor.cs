@@ -92,18 +92,18 @@ namespace WFLHTMLCONVERTOR
         {
             try
             {
-                using (Process PS = new Process())
+                using (Process proc = new Process())
                 {
                     vLogProgress(" open ie capture");
 
-                    PS.StartInfo.UseShellExecute = false;
-                    PS.StartInfo.FileName = @"C:\inetpub\wwwroot\Workflow\Web\bin\IECapt.exe";
+                    proc.StartInfo.UseShellExecute = false;
+                    proc.StartInfo.FileName = @"C:\inetpub\wwwroot\Workflow\Web\bin\IECapt.exe";
 
-                    PS.StartInfo.Arguments = "--url=\"" + url.Replace("\"", "") + "\" --out=\"" + imagePath.Replace("\"", "") + "\"";
+                    proc.StartInfo.Arguments = "--url=\"" + url.Replace("\"", "") + "\" --out=\"" + imagePath.Replace("\"", "") + "\"";
 
-                    PS.Start();
+                    proc.Start();
 
-                    PS.WaitForExit();
+                    proc.WaitForExit();
 
                     vLogProgress(" finish ie capture");
                 }
