@@ -253,10 +253,10 @@ namespace DAL.WMS
             prm_ADR.Value = sAddress;
             _cmdCommand.Parameters.Add(prm_ADR);
 
-            OracleParameter prm_AM = new OracleParameter("P_NUMBER_OF_SECTIONS", OracleType.Number);
-            prm_AM.Direction = ParameterDirection.Input;
-            prm_AM.Value = (nNumberOfSections == null)?DBNull.Value : (object)nNumberOfSections;
-            _cmdCommand.Parameters.Add(prm_AM);
+            OracleParameter prm_NS = new OracleParameter("P_NUMBER_OF_SECTIONS", OracleType.Number);
+            prm_NS.Direction = ParameterDirection.Input;
+            prm_NS.Value = (nNumberOfSections == null)?DBNull.Value : (object)nNumberOfSections;
+            _cmdCommand.Parameters.Add(prm_NS);
 
             OracleParameter prm_CUR = new OracleParameter("P_REF_CUR", OracleType.Cursor);
             prm_CUR.Direction = ParameterDirection.Output;
@@ -442,10 +442,10 @@ namespace DAL.WMS
             _cmdCommand.CommandType = System.Data.CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_WMS.DP_WAM_WHS_CAB_GET_BYWHSID";
 
-            OracleParameter prm_ID = new OracleParameter("P_WHS_ID", OracleType.Number);
-            prm_ID.Direction = ParameterDirection.Input;
-            prm_ID.Value = nWHS_ID;
-            _cmdCommand.Parameters.Add(prm_ID);
+            OracleParameter prm_WHID = new OracleParameter("P_WHS_ID", OracleType.Number);
+            prm_WHID.Direction = ParameterDirection.Input;
+            prm_WHID.Value = nWHS_ID;
+            _cmdCommand.Parameters.Add(prm_WHID);
 
             OracleParameter prm_CUR = new OracleParameter("P_REF_CUR", OracleType.Cursor);
             prm_CUR.Direction = ParameterDirection.Output;
@@ -759,10 +759,10 @@ namespace DAL.WMS
             _cmdCommand.CommandType = System.Data.CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_WMS.DP_WAM_CAB_SHLVS_DLTE_BY_CABID";
 
-            OracleParameter prm_ID = new OracleParameter("P_CABID", OracleType.Number);
-            prm_ID.Direction = ParameterDirection.Input;
-            prm_ID.Value = nCabID;
-            _cmdCommand.Parameters.Add(prm_ID);
+            OracleParameter prm_CABID = new OracleParameter("P_CABID", OracleType.Number);
+            prm_CABID.Direction = ParameterDirection.Input;
+            prm_CABID.Value = nCabID;
+            _cmdCommand.Parameters.Add(prm_CABID);
 
             _conConnection.Open();
             _cmdCommand.ExecuteNonQuery();
@@ -819,10 +819,10 @@ namespace DAL.WMS
             prm_CABID.Value = nCabinetID;
             _cmdCommand.Parameters.Add(prm_CABID);
 
-            OracleParameter prm_NT = new OracleParameter("P_CAPACITY", OracleType.Number);
-            prm_NT.Direction = ParameterDirection.Input;
-            prm_NT.Value = DBNull.Value;
-            _cmdCommand.Parameters.Add(prm_NT);
+            OracleParameter prm_CAPACITY = new OracleParameter("P_CAPACITY", OracleType.Number);
+            prm_CAPACITY.Direction = ParameterDirection.Input;
+            prm_CAPACITY.Value = DBNull.Value;
+            _cmdCommand.Parameters.Add(prm_CAPACITY);
 
             OracleParameter prm_CUR = new OracleParameter("P_REF_CUR", OracleType.Cursor);
             prm_CUR.Direction = ParameterDirection.Output;
@@ -854,10 +854,10 @@ namespace DAL.WMS
             prm_CABID.Value = nCabinetID;
             _cmdCommand.Parameters.Add(prm_CABID);
 
-            OracleParameter prm_NT = new OracleParameter("P_CAPACITY", OracleType.Number);
-            prm_NT.Direction = ParameterDirection.Input;
-            prm_NT.Value = 1;
-            _cmdCommand.Parameters.Add(prm_NT);
+            OracleParameter prm_CAPACITY = new OracleParameter("P_CAPACITY", OracleType.Number);
+            prm_CAPACITY.Direction = ParameterDirection.Input;
+            prm_CAPACITY.Value = 1;
+            _cmdCommand.Parameters.Add(prm_CAPACITY);
 
             OracleParameter prm_CUR = new OracleParameter("P_REF_CUR", OracleType.Cursor);
             prm_CUR.Direction = ParameterDirection.Output;
