@@ -25,7 +25,7 @@ namespace Mibera.WorkFlow.DAL.PLANS
 
             _cmdCommand.Connection = _conConnection;
             _cmdCommand.CommandType = CommandType.StoredProcedure;
-            OracleParameter pUername = new OracleParameter("P_USERNAME",OracleType.VarChar);
+            OracleParameter pUsername = new OracleParameter("P_USERNAME",OracleType.VarChar);
             if (WebsiteConfig.HRIntegrated)
             {
                 _cmdCommand.CommandText = "PKG_PLANS.DBP_GETPLAN_EMPLOYEES_BY_ID";
@@ -34,9 +34,9 @@ namespace Mibera.WorkFlow.DAL.PLANS
             {
                 _cmdCommand.CommandText = "PKG_PLANS.DBP_GETPLAN_EMPLOYEES_BY_CORE";
 
-                pUername.Direction = ParameterDirection.Input;
-                pUername.Value = sUsername;
-                _cmdCommand.Parameters.Add(pUername);
+                pUsername.Direction = ParameterDirection.Input;
+                pUsername.Value = sUsername;
+                _cmdCommand.Parameters.Add(pUsername);
             }
 
             OracleParameter par_PLAN_DET_ID = new OracleParameter("P_PLAN_DET_ID", OracleType.Number);
@@ -121,10 +121,10 @@ namespace Mibera.WorkFlow.DAL.PLANS
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_PLANS.DBP_GETPLANSDETAILS_BY_FORM_ID";
 
-            OracleParameter par_PositionID = new OracleParameter("P_FormID", OracleType.Number);
-            par_PositionID.Direction = ParameterDirection.Input;
-            par_PositionID.Value = nFormId;
-            _cmdCommand.Parameters.Add(par_PositionID);
+            OracleParameter par_FormID = new OracleParameter("P_FormID", OracleType.Number);
+            par_FormID.Direction = ParameterDirection.Input;
+            par_FormID.Value = nFormId;
+            _cmdCommand.Parameters.Add(par_FormID);
 
             OracleParameter ref_Cur = new OracleParameter("p_ref_cur", OracleType.Cursor);
             ref_Cur.Direction = ParameterDirection.Output;
@@ -394,16 +394,16 @@ namespace Mibera.WorkFlow.DAL.PLANS
             par_dateParam.Value = Date;
             _cmdCommand.Parameters.Add(par_dateParam);
 
-            OracleParameter par_di = new OracleParameter("P_ID", OracleType.Number);
-            par_di.Direction = ParameterDirection.Output;
-            par_di.Value = null;
-            _cmdCommand.Parameters.Add(par_di);
+            OracleParameter par_ID = new OracleParameter("P_ID", OracleType.Number);
+            par_ID.Direction = ParameterDirection.Output;
+            par_ID.Value = null;
+            _cmdCommand.Parameters.Add(par_ID);
 
             _conConnection.Open();
             _cmdCommand.ExecuteNonQuery();
             _conConnection.Close();
 
-            return Convert.ToInt32(par_di.Value);
+            return Convert.ToInt32(par_ID.Value);
         }
         public void InsertPlanDetails(int planID, int formID, int positionId, DateTime Date)
         {
