@@ -180,13 +180,13 @@ namespace DAL.WMS
 
             OracleParameter oparam2 = new OracleParameter("P_ENVELOP_TYPE_ID", OracleType.Number);
             oparam2.Direction = ParameterDirection.Input;
-            oparam2.Value = nEnvelopType.GetValueOrDefault() == -1 && nEnvelopType.HasValue ? (object)DBNull.Value : (object)nEnvelopType;
+            oparam2.Value = nEnvelopType.GetValueOrDefault() == -1 && nEnvelopType.HasValue ? DBNull.Value : (object)nEnvelopType;
             _cmdCommand.Parameters.Add(oparam2);
 
             OracleParameter oparam3 = new OracleParameter("P_WH_ID", OracleType.Number);
             oparam3.Direction = ParameterDirection.Input;
             if (nWH_ID.HasValue)
-                oparam3.Value = (object)nWH_ID.Value;
+                oparam3.Value = nWH_ID.Value;
             else
                 oparam3.Value = DBNull.Value;
             _cmdCommand.Parameters.Add(oparam3);
