@@ -465,10 +465,10 @@ namespace DAL.WMS
             p_Count.Value = 0;
             _cmdCommand.Parameters.Add(p_Count);
 
-            OracleParameter p_BoxNo = new OracleParameter("P_BATCH_NO", OracleType.VarChar);
-            p_BoxNo.Direction = ParameterDirection.Input;
-            p_BoxNo.Value = sBatchNo;
-            _cmdCommand.Parameters.Add(p_BoxNo);
+            OracleParameter p_BatchNO = new OracleParameter("P_BATCH_NO", OracleType.VarChar);
+            p_BatchNO.Direction = ParameterDirection.Input;
+            p_BatchNO.Value = sBatchNo;
+            _cmdCommand.Parameters.Add(p_BatchNO);
 
             _conConnection.Open();
             _cmdCommand.ExecuteScalar();
