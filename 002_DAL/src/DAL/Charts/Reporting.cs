@@ -21,7 +21,7 @@ namespace DAL.Charts
 		public DataTable GetPRTrans(string sPRsegmentCode)
 		{
 			//Data table used to hold the list retrived from database
-			DataTable dtEventTypeList = new DataTable();
+			DataTable dtTransactions = new DataTable();
 		
 			//Instantiate OracleConnection
 			_conConnection = new OracleConnection(); 
@@ -46,24 +46,24 @@ namespace DAL.Charts
 			_cmdCommand.CommandText = "PKG_REPORTING.DBP_GET_PR_TRANS";
 
 			//Create Parameter Object
-			OracleParameter supplier = new OracleParameter("P_PR_SEGMENTCODE", OracleType.VarChar);
-			supplier.Direction = ParameterDirection.Input;
-			supplier.Value = sPRsegmentCode;
-			_cmdCommand.Parameters.Add(supplier);
+			OracleParameter pSegmentCode = new OracleParameter("P_PR_SEGMENTCODE", OracleType.VarChar);
+			pSegmentCode.Direction = ParameterDirection.Input;
+			pSegmentCode.Value = sPRsegmentCode;
+			_cmdCommand.Parameters.Add(pSegmentCode);
 
 			//Create Parameter Object
-			OracleParameter sRef = new OracleParameter("p_ref_cur" , OracleType.Cursor);
-			sRef.Direction = ParameterDirection.Output;
-			sRef.Value = null;
-			_cmdCommand.Parameters.Add(sRef);
+			OracleParameter pRefCur = new OracleParameter("p_ref_cur" , OracleType.Cursor);
+			pRefCur.Direction = ParameterDirection.Output;
+			pRefCur.Value = null;
+			_cmdCommand.Parameters.Add(pRefCur);
 		
 			//Set the select command for the dataadapter using the Command Object
 			_dataAdapter.SelectCommand = _cmdCommand;
 			
 			//Populate the Data set by calling the fill method
 			//of the data adapter object
-			_dataAdapter.Fill(dtEventTypeList);
-			return dtEventTypeList;
+			_dataAdapter.Fill(dtTransactions);
+			return dtTransactions;
 		}
 		/// <summary>
 		/// Get the Offer Comparison header transactions
@@ -71,7 +71,7 @@ namespace DAL.Charts
 		public DataTable GetOfferComparisonTrans(string sPRsegmentCode)
 		{
 			//Data table used to hold the list retrived from database
-			DataTable dtEventTypeList = new DataTable();
+			DataTable dtTransactions = new DataTable();
 		
 			//Instantiate OracleConnection
 			_conConnection = new OracleConnection(); 
@@ -96,24 +96,24 @@ namespace DAL.Charts
 			_cmdCommand.CommandText = "PKG_REPORTING.DBP_GET_OFFER_COMPARISON_TRANS";
 
 			//Create Parameter Object
-			OracleParameter supplier = new OracleParameter("P_PR_SEGMENTCODE", OracleType.VarChar);
-			supplier.Direction = ParameterDirection.Input;
-			supplier.Value = sPRsegmentCode;
-			_cmdCommand.Parameters.Add(supplier);
+			OracleParameter pSegmentCode = new OracleParameter("P_PR_SEGMENTCODE", OracleType.VarChar);
+			pSegmentCode.Direction = ParameterDirection.Input;
+			pSegmentCode.Value = sPRsegmentCode;
+			_cmdCommand.Parameters.Add(pSegmentCode);
 
 			//Create Parameter Object
-			OracleParameter sRef = new OracleParameter("p_ref_cur" , OracleType.Cursor);
-			sRef.Direction = ParameterDirection.Output;
-			sRef.Value = null;
-			_cmdCommand.Parameters.Add(sRef);
+			OracleParameter pRefCur = new OracleParameter("p_ref_cur" , OracleType.Cursor);
+			pRefCur.Direction = ParameterDirection.Output;
+			pRefCur.Value = null;
+			_cmdCommand.Parameters.Add(pRefCur);
 		
 			//Set the select command for the dataadapter using the Command Object
 			_dataAdapter.SelectCommand = _cmdCommand;
 			
 			//Populate the Data set by calling the fill method
 			//of the data adapter object
-			_dataAdapter.Fill(dtEventTypeList);
-			return dtEventTypeList;
+			_dataAdapter.Fill(dtTransactions);
+			return dtTransactions;
 		}
 		/// <summary>
 		/// Get the PO header transactions
@@ -121,7 +121,7 @@ namespace DAL.Charts
 		public DataTable GetPOTrans(string sPRsegmentCode)
 		{
 			//Data table used to hold the list retrived from database
-			DataTable dtEventTypeList = new DataTable();
+			DataTable dtTransactions = new DataTable();
 		
 			//Instantiate OracleConnection
 			_conConnection = new OracleConnection(); 
@@ -146,24 +146,24 @@ namespace DAL.Charts
 			_cmdCommand.CommandText = "PKG_REPORTING.DBP_GET_PO_TRANS";
 
 			//Create Parameter Object
-			OracleParameter supplier = new OracleParameter("P_PR_SEGMENTCODE", OracleType.VarChar);
-			supplier.Direction = ParameterDirection.Input;
-			supplier.Value = sPRsegmentCode;
-			_cmdCommand.Parameters.Add(supplier);
+			OracleParameter pSegmentCode = new OracleParameter("P_PR_SEGMENTCODE", OracleType.VarChar);
+			pSegmentCode.Direction = ParameterDirection.Input;
+			pSegmentCode.Value = sPRsegmentCode;
+			_cmdCommand.Parameters.Add(pSegmentCode);
 
 			//Create Parameter Object
-			OracleParameter sRef = new OracleParameter("p_ref_cur" , OracleType.Cursor);
-			sRef.Direction = ParameterDirection.Output;
-			sRef.Value = null;
-			_cmdCommand.Parameters.Add(sRef);
+			OracleParameter pRefCur = new OracleParameter("p_ref_cur" , OracleType.Cursor);
+			pRefCur.Direction = ParameterDirection.Output;
+			pRefCur.Value = null;
+			_cmdCommand.Parameters.Add(pRefCur);
 		
 			//Set the select command for the dataadapter using the Command Object
 			_dataAdapter.SelectCommand = _cmdCommand;
 			
 			//Populate the Data set by calling the fill method
 			//of the data adapter object
-			_dataAdapter.Fill(dtEventTypeList);
-			return dtEventTypeList;
+			_dataAdapter.Fill(dtTransactions);
+			return dtTransactions;
 		}
 		/// <summary>
 		/// Get the all transactions
@@ -171,7 +171,7 @@ namespace DAL.Charts
 		public DataTable dtGetAll_PR_OC_PO_Transactions(string sPRsegmentCode)
 		{
 			//Data table used to hold the list retrived from database
-			DataTable dtEventTypeList = new DataTable();
+			DataTable dtTransactions = new DataTable();
 		
 			//Instantiate OracleConnection
 			_conConnection = new OracleConnection(); 
@@ -196,24 +196,24 @@ namespace DAL.Charts
 			_cmdCommand.CommandText = "PKG_REPORTING.DBP_GET_ALL_PR_OC_PO_TRANS";
 
 			//Create Parameter Object
-			OracleParameter supplier = new OracleParameter("P_PR_SEGMENTCODE", OracleType.VarChar);
-			supplier.Direction = ParameterDirection.Input;
-			supplier.Value = sPRsegmentCode;
-			_cmdCommand.Parameters.Add(supplier);
+			OracleParameter pSegmentCode = new OracleParameter("P_PR_SEGMENTCODE", OracleType.VarChar);
+			pSegmentCode.Direction = ParameterDirection.Input;
+			pSegmentCode.Value = sPRsegmentCode;
+			_cmdCommand.Parameters.Add(pSegmentCode);
 
 			//Create Parameter Object
-			OracleParameter sRef = new OracleParameter("p_ref_cur" , OracleType.Cursor);
-			sRef.Direction = ParameterDirection.Output;
-			sRef.Value = null;
-			_cmdCommand.Parameters.Add(sRef);
+			OracleParameter pRefCur = new OracleParameter("p_ref_cur" , OracleType.Cursor);
+			pRefCur.Direction = ParameterDirection.Output;
+			pRefCur.Value = null;
+			_cmdCommand.Parameters.Add(pRefCur);
 		
 			//Set the select command for the dataadapter using the Command Object
 			_dataAdapter.SelectCommand = _cmdCommand;
 			
 			//Populate the Data set by calling the fill method
 			//of the data adapter object
-			_dataAdapter.Fill(dtEventTypeList);
-			return dtEventTypeList;
+			_dataAdapter.Fill(dtTransactions);
+			return dtTransactions;
 		}
 	
 	}
