@@ -174,10 +174,10 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "Pkg_DMS.dbp_AddArchive";
 
-            OracleParameter prmUserName = new OracleParameter("P_WFL_DOCUMNETS", OracleType.Number);
-                prmUserName.Direction = ParameterDirection.Input;
-                prmUserName.Value = null;
-            _cmdCommand.Parameters.Add(prmUserName);            
+            OracleParameter prmWflDocumentID = new OracleParameter("P_WFL_DOCUMNETS", OracleType.Number);
+                prmWflDocumentID.Direction = ParameterDirection.Input;
+                prmWflDocumentID.Value = null;
+            _cmdCommand.Parameters.Add(prmWflDocumentID);            
 
              OracleParameter prmRefNo = new OracleParameter("P_RefNo", OracleType.VarChar);
                 prmRefNo.Direction = ParameterDirection.Input;
@@ -195,47 +195,47 @@ namespace Mibera.WorkFlow.DAL.DMS
                 prmArchDate.Value = Archivedate;
             _cmdCommand.Parameters.Add(prmArchDate);    
 
-            OracleParameter p23 = new OracleParameter("P_TITLE", OracleType.VarChar);
-                p23.Direction = ParameterDirection.Input;
-                p23.Value = Title;
-            _cmdCommand.Parameters.Add(p23);    
+            OracleParameter prmTitle = new OracleParameter("P_TITLE", OracleType.VarChar);
+                prmTitle.Direction = ParameterDirection.Input;
+                prmTitle.Value = Title;
+            _cmdCommand.Parameters.Add(prmTitle);    
             
 
-            OracleParameter p32 = new OracleParameter("P_ACCESSLEVEL", OracleType.Number);
-                p32.Direction = ParameterDirection.Input;
-                p32.Value = AccessLevel;
-            _cmdCommand.Parameters.Add(p32);
+            OracleParameter prmACCLevel = new OracleParameter("P_ACCESSLEVEL", OracleType.Number);
+                prmACCLevel.Direction = ParameterDirection.Input;
+                prmACCLevel.Value = AccessLevel;
+            _cmdCommand.Parameters.Add(prmACCLevel);
 
 
-            OracleParameter p42 = new OracleParameter("P_KEYWORDS", OracleType.VarChar);
-                p42.Direction = ParameterDirection.Input;
-            p42.Value = KEYWORDS;
-            _cmdCommand.Parameters.Add(p42);
+            OracleParameter prmKEYWORDS = new OracleParameter("P_KEYWORDS", OracleType.VarChar);
+                prmKEYWORDS.Direction = ParameterDirection.Input;
+            prmKEYWORDS.Value = KEYWORDS;
+            _cmdCommand.Parameters.Add(prmKEYWORDS);
 
-            OracleParameter p54 = new OracleParameter("P_USERNAME", OracleType.VarChar);
-                p54.Direction = ParameterDirection.Input;
-                p54.Value = username;
-            _cmdCommand.Parameters.Add(p54);
+            OracleParameter prmUserName = new OracleParameter("P_USERNAME", OracleType.VarChar);
+                prmUserName.Direction = ParameterDirection.Input;
+                prmUserName.Value = username;
+            _cmdCommand.Parameters.Add(prmUserName);
 
-            OracleParameter p64 = new OracleParameter("P_CAB_NO", OracleType.Number);
-                p64.Direction = ParameterDirection.Input;
-                p64.Value = CAB_NO;
-            _cmdCommand.Parameters.Add(p64);
+            OracleParameter prmCabNo = new OracleParameter("P_CAB_NO", OracleType.Number);
+                prmCabNo.Direction = ParameterDirection.Input;
+                prmCabNo.Value = CAB_NO;
+            _cmdCommand.Parameters.Add(prmCabNo);
 
-            OracleParameter p74 = new OracleParameter("P_FOLDER_NO", OracleType.Number);
-                p74.Direction = ParameterDirection.Input;
-                p74.Value = FOLDER_NO;
-            _cmdCommand.Parameters.Add(p74);
+            OracleParameter prmFolderNo = new OracleParameter("P_FOLDER_NO", OracleType.Number);
+                prmFolderNo.Direction = ParameterDirection.Input;
+                prmFolderNo.Value = FOLDER_NO;
+            _cmdCommand.Parameters.Add(prmFolderNo);
             
-            OracleParameter AddArchive = new OracleParameter("P_archive_ID", OracleType.Number);
-                AddArchive.Direction = ParameterDirection.Output;
-                AddArchive.Value = System.DBNull.Value;
-            _cmdCommand.Parameters.Add(AddArchive);  
+            OracleParameter prmArchiveID = new OracleParameter("P_archive_ID", OracleType.Number);
+                prmArchiveID.Direction = ParameterDirection.Output;
+                prmArchiveID.Value = System.DBNull.Value;
+            _cmdCommand.Parameters.Add(prmArchiveID);  
             _conConnection.Open();
             try { _cmdCommand.ExecuteNonQuery(); }
             finally { _conConnection.Close(); }
 
-             return Convert.ToInt32(AddArchive.Value);
+             return Convert.ToInt32(prmArchiveID.Value);
             
     }
 
@@ -372,15 +372,15 @@ namespace Mibera.WorkFlow.DAL.DMS
                 prmKEYWORDS.Value = KEYWORDS;
             _cmdCommand.Parameters.Add(prmKEYWORDS);
             
-            OracleParameter p5 = new OracleParameter("P_USERNAME", OracleType.VarChar);
-                p5.Direction = ParameterDirection.Input;
-                p5.Value = username;
-            _cmdCommand.Parameters.Add(p5);       
+            OracleParameter prmUserName = new OracleParameter("P_USERNAME", OracleType.VarChar);
+                prmUserName.Direction = ParameterDirection.Input;
+                prmUserName.Value = username;
+            _cmdCommand.Parameters.Add(prmUserName);       
      
-           OracleParameter p6 = new OracleParameter("P_ARCHIVEID", OracleType.Number);
-                p6.Direction = ParameterDirection.Input;
-                p6.Value = archiveID;
-            _cmdCommand.Parameters.Add(p6);                       
+           OracleParameter prmArchiveID = new OracleParameter("P_ARCHIVEID", OracleType.Number);
+                prmArchiveID.Direction = ParameterDirection.Input;
+                prmArchiveID.Value = archiveID;
+            _cmdCommand.Parameters.Add(prmArchiveID);                       
            _conConnection.Open();
             int i;
             try { i = _cmdCommand.ExecuteNonQuery(); }
@@ -483,10 +483,10 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "Pkg_DMS.dbp_AddArchive";
                 
-                OracleParameter prmUserName = new OracleParameter("P_WFL_DOCUMNETS", OracleType.Number);
-                prmUserName.Direction = ParameterDirection.Input;
-                    prmUserName.Value = WFL_DOCUMENT_ID;
-                        _cmdCommand.Parameters.Add(prmUserName);            
+                OracleParameter prmWflDocumentID = new OracleParameter("P_WFL_DOCUMNETS", OracleType.Number);
+                prmWflDocumentID.Direction = ParameterDirection.Input;
+                    prmWflDocumentID.Value = WFL_DOCUMENT_ID;
+                        _cmdCommand.Parameters.Add(prmWflDocumentID);            
 
               OracleParameter prmRefNo = new OracleParameter("P_RefNo", OracleType.VarChar);
                 prmRefNo.Direction = ParameterDirection.Input;
@@ -504,47 +504,47 @@ namespace Mibera.WorkFlow.DAL.DMS
                 prmArchDate.Value = Archivedate;
              _cmdCommand.Parameters.Add(prmArchDate);    
 
-              OracleParameter p23 = new OracleParameter("P_TITLE", OracleType.VarChar);
-                p23.Direction = ParameterDirection.Input;
-                p23.Value = Title;
-             _cmdCommand.Parameters.Add(p23);    
+              OracleParameter prmTitle = new OracleParameter("P_TITLE", OracleType.VarChar);
+                prmTitle.Direction = ParameterDirection.Input;
+                prmTitle.Value = Title;
+             _cmdCommand.Parameters.Add(prmTitle);    
             
 
-              OracleParameter p32 = new OracleParameter("P_ACCESSLEVEL", OracleType.Number);
-                p32.Direction = ParameterDirection.Input;
-                p32.Value = AccessLevel;
-             _cmdCommand.Parameters.Add(p32);
+              OracleParameter prmACCLevel = new OracleParameter("P_ACCESSLEVEL", OracleType.Number);
+                prmACCLevel.Direction = ParameterDirection.Input;
+                prmACCLevel.Value = AccessLevel;
+             _cmdCommand.Parameters.Add(prmACCLevel);
 
 
-              OracleParameter p42 = new OracleParameter("P_KEYWORDS", OracleType.VarChar);
-                p42.Direction = ParameterDirection.Input;
-            p42.Value = KEYWORDS;
-             _cmdCommand.Parameters.Add(p42);
+              OracleParameter prmKEYWORDS = new OracleParameter("P_KEYWORDS", OracleType.VarChar);
+                prmKEYWORDS.Direction = ParameterDirection.Input;
+            prmKEYWORDS.Value = KEYWORDS;
+             _cmdCommand.Parameters.Add(prmKEYWORDS);
 
-              OracleParameter p54 = new OracleParameter("P_USERNAME", OracleType.VarChar);
-                p54.Direction = ParameterDirection.Input;
-                p54.Value = username;
-             _cmdCommand.Parameters.Add(p54);
+              OracleParameter prmUserName = new OracleParameter("P_USERNAME", OracleType.VarChar);
+                prmUserName.Direction = ParameterDirection.Input;
+                prmUserName.Value = username;
+             _cmdCommand.Parameters.Add(prmUserName);
 
-              OracleParameter p64 = new OracleParameter("P_CAB_NO", OracleType.Number);
-                p64.Direction = ParameterDirection.Input;
-                p64.Value = CAB_NO;
-             _cmdCommand.Parameters.Add(p64);
+              OracleParameter prmCabNo = new OracleParameter("P_CAB_NO", OracleType.Number);
+                prmCabNo.Direction = ParameterDirection.Input;
+                prmCabNo.Value = CAB_NO;
+             _cmdCommand.Parameters.Add(prmCabNo);
 
-              OracleParameter p74 = new OracleParameter("P_FOLDER_NO", OracleType.Number);
-                p74.Direction = ParameterDirection.Input;
-                p74.Value = FOLDER_NO;
-             _cmdCommand.Parameters.Add(p74);
+              OracleParameter prmFolderNo = new OracleParameter("P_FOLDER_NO", OracleType.Number);
+                prmFolderNo.Direction = ParameterDirection.Input;
+                prmFolderNo.Value = FOLDER_NO;
+             _cmdCommand.Parameters.Add(prmFolderNo);
             
-              OracleParameter AddArchive = new OracleParameter("P_archive_ID", OracleType.Number);
-                AddArchive.Direction = ParameterDirection.Output;
-                AddArchive.Value = System.DBNull.Value;
-             _cmdCommand.Parameters.Add(AddArchive);  
+              OracleParameter prmArchiveID = new OracleParameter("P_archive_ID", OracleType.Number);
+                prmArchiveID.Direction = ParameterDirection.Output;
+                prmArchiveID.Value = System.DBNull.Value;
+             _cmdCommand.Parameters.Add(prmArchiveID);  
              _conConnection.Open();
              try { _cmdCommand.ExecuteNonQuery(); }
              finally { _conConnection.Close(); }
 
-              return Convert.ToInt32(AddArchive.Value);
+              return Convert.ToInt32(prmArchiveID.Value);
             
     }
 
@@ -560,10 +560,10 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_DMS.DBP_getArchiveDocumentID";
 
-            OracleParameter prmMailNo = new OracleParameter("P_WDM_ARCHIVE", OracleType.Number);
-                prmMailNo.Direction = ParameterDirection.Input;
-                prmMailNo.Value = nArchiveID;
-            _cmdCommand.Parameters.Add(prmMailNo);            
+            OracleParameter prmArchiveID = new OracleParameter("P_WDM_ARCHIVE", OracleType.Number);
+                prmArchiveID.Direction = ParameterDirection.Input;
+                prmArchiveID.Value = nArchiveID;
+            _cmdCommand.Parameters.Add(prmArchiveID);            
 
       
 
@@ -592,10 +592,10 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_DMS.DBP_CheckDocumentIntegration";
 
-            OracleParameter prmMailNo = new OracleParameter("P_DOC_ID", OracleType.Number);
-                prmMailNo.Direction = ParameterDirection.Input;
-                prmMailNo.Value = nDocumentID;
-            _cmdCommand.Parameters.Add(prmMailNo);            
+            OracleParameter prmDocumentID = new OracleParameter("P_DOC_ID", OracleType.Number);
+                prmDocumentID.Direction = ParameterDirection.Input;
+                prmDocumentID.Value = nDocumentID;
+            _cmdCommand.Parameters.Add(prmDocumentID);            
 
              OracleParameter prmref_cur = new OracleParameter("P_REF_CUR", OracleType.Cursor);
                 prmref_cur.Direction = ParameterDirection.Output;
@@ -632,10 +632,10 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "Pkg_DMS.dbp_AddArchive";
 
-            OracleParameter prmUserName = new OracleParameter("P_WFL_DOCUMNETS", OracleType.Number);
-                prmUserName.Direction = ParameterDirection.Input;
-                prmUserName.Value = null;
-            _cmdCommand.Parameters.Add(prmUserName);            
+            OracleParameter prmWflDocumentID = new OracleParameter("P_WFL_DOCUMNETS", OracleType.Number);
+                prmWflDocumentID.Direction = ParameterDirection.Input;
+                prmWflDocumentID.Value = null;
+            _cmdCommand.Parameters.Add(prmWflDocumentID);            
 
              OracleParameter prmRefNo = new OracleParameter("P_RefNo", OracleType.VarChar);
                 prmRefNo.Direction = ParameterDirection.Input;
@@ -653,52 +653,52 @@ namespace Mibera.WorkFlow.DAL.DMS
                 prmArchDate.Value = Archivedate;
             _cmdCommand.Parameters.Add(prmArchDate);    
 
-            OracleParameter p23 = new OracleParameter("P_TITLE", OracleType.VarChar);
-                p23.Direction = ParameterDirection.Input;
-                p23.Value = Title;
-            _cmdCommand.Parameters.Add(p23);    
+            OracleParameter prmTitle = new OracleParameter("P_TITLE", OracleType.VarChar);
+                prmTitle.Direction = ParameterDirection.Input;
+                prmTitle.Value = Title;
+            _cmdCommand.Parameters.Add(prmTitle);    
             
 
-            OracleParameter p32 = new OracleParameter("P_ACCESSLEVEL", OracleType.Number);
-                p32.Direction = ParameterDirection.Input;
-                p32.Value = AccessLevel;
-            _cmdCommand.Parameters.Add(p32);
+            OracleParameter prmACCLevel = new OracleParameter("P_ACCESSLEVEL", OracleType.Number);
+                prmACCLevel.Direction = ParameterDirection.Input;
+                prmACCLevel.Value = AccessLevel;
+            _cmdCommand.Parameters.Add(prmACCLevel);
 
 
-            OracleParameter p42 = new OracleParameter("P_KEYWORDS", OracleType.VarChar);
-                p42.Direction = ParameterDirection.Input;
-            p42.Value = KEYWORDS;
-            _cmdCommand.Parameters.Add(p42);
+            OracleParameter prmKEYWORDS = new OracleParameter("P_KEYWORDS", OracleType.VarChar);
+                prmKEYWORDS.Direction = ParameterDirection.Input;
+            prmKEYWORDS.Value = KEYWORDS;
+            _cmdCommand.Parameters.Add(prmKEYWORDS);
 
-            OracleParameter p54 = new OracleParameter("P_USERNAME", OracleType.VarChar);
-                p54.Direction = ParameterDirection.Input;
-                p54.Value = username;
-            _cmdCommand.Parameters.Add(p54);
+            OracleParameter prmUserName = new OracleParameter("P_USERNAME", OracleType.VarChar);
+                prmUserName.Direction = ParameterDirection.Input;
+                prmUserName.Value = username;
+            _cmdCommand.Parameters.Add(prmUserName);
 
-            OracleParameter p64 = new OracleParameter("P_CAB_NO", OracleType.Number);
-                p64.Direction = ParameterDirection.Input;
-                p64.Value = CAB_NO;
-            _cmdCommand.Parameters.Add(p64);
+            OracleParameter prmCabNo = new OracleParameter("P_CAB_NO", OracleType.Number);
+                prmCabNo.Direction = ParameterDirection.Input;
+                prmCabNo.Value = CAB_NO;
+            _cmdCommand.Parameters.Add(prmCabNo);
 
-            OracleParameter p74 = new OracleParameter("P_FOLDER_NO", OracleType.Number);
-                p74.Direction = ParameterDirection.Input;
-                p74.Value = FOLDER_NO;
-            _cmdCommand.Parameters.Add(p74);
+            OracleParameter prmFolderNo = new OracleParameter("P_FOLDER_NO", OracleType.Number);
+                prmFolderNo.Direction = ParameterDirection.Input;
+                prmFolderNo.Value = FOLDER_NO;
+            _cmdCommand.Parameters.Add(prmFolderNo);
             
-            OracleParameter p103 = new OracleParameter("p_is_integrated", OracleType.Number);
-                p103.Direction = ParameterDirection.Input;
-                p103.Value = is_integrated ;
-            _cmdCommand.Parameters.Add(p103);
+            OracleParameter prmIsIntegrated = new OracleParameter("p_is_integrated", OracleType.Number);
+                prmIsIntegrated.Direction = ParameterDirection.Input;
+                prmIsIntegrated.Value = is_integrated ;
+            _cmdCommand.Parameters.Add(prmIsIntegrated);
             
-                OracleParameter AddArchive = new OracleParameter("P_archive_ID", OracleType.Number);
-                AddArchive.Direction = ParameterDirection.Output;
-                AddArchive.Value = System.DBNull.Value;
-            _cmdCommand.Parameters.Add(AddArchive);  
+                OracleParameter prmArchiveID = new OracleParameter("P_archive_ID", OracleType.Number);
+                prmArchiveID.Direction = ParameterDirection.Output;
+                prmArchiveID.Value = System.DBNull.Value;
+            _cmdCommand.Parameters.Add(prmArchiveID);  
             _conConnection.Open();
             try { _cmdCommand.ExecuteNonQuery(); }
             finally { _conConnection.Close(); }
 
-             return Convert.ToInt32(AddArchive.Value);
+             return Convert.ToInt32(prmArchiveID.Value);
             
     }
 
