@@ -90,11 +90,11 @@ namespace Mibera.WorkFlow.DAL.DMS
             }
             if (mailNo != -1)
             {
-                OracleParameter nailNoOP =
+                OracleParameter mailNoOP =
                 _cmdCommand.Parameters.Add(new OracleParameter("P_MailNo",
                     OracleType.Number));
-                nailNoOP.Direction = ParameterDirection.Input;
-                nailNoOP.Value = mailNo;
+                mailNoOP.Direction = ParameterDirection.Input;
+                mailNoOP.Value = mailNo;
             }
             if (mailType != -1)
             {
@@ -142,10 +142,10 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_DMS.dbp_GetMailSegmentUsingDocID";
 
-            OracleParameter MailNumberOP = new OracleParameter("P_sMailDocID", OracleType.Number);
-            MailNumberOP.Direction = ParameterDirection.Input;
-            MailNumberOP.Value = sMailDocID;
-            _cmdCommand.Parameters.Add(MailNumberOP);
+            OracleParameter mailDocIdOP = new OracleParameter("P_sMailDocID", OracleType.Number);
+            mailDocIdOP.Direction = ParameterDirection.Input;
+            mailDocIdOP.Value = sMailDocID;
+            _cmdCommand.Parameters.Add(mailDocIdOP);
 
             OracleParameter outputOP = new OracleParameter("p_ref_cur",
              OracleType.Cursor);
@@ -508,11 +508,11 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.CommandText = "PKG_DMS.DBP_DELETE_DOCUMENT";
 
 
-            OracleParameter transIDOP =
+            OracleParameter docIdOP =
             _cmdCommand.Parameters.Add(new OracleParameter("P_DOCUMENT_ID",
                 OracleType.Number));
-            transIDOP.Direction = ParameterDirection.Input;
-            transIDOP.Value = DocumentID;
+            docIdOP.Direction = ParameterDirection.Input;
+            docIdOP.Value = DocumentID;
 
 
             _conConnection.Open();
@@ -575,11 +575,11 @@ namespace Mibera.WorkFlow.DAL.DMS
             }
             if (mailNo != -1)
             {
-                OracleParameter nailNoOP =
+                OracleParameter mailNoOP =
                 _cmdCommand.Parameters.Add(new OracleParameter("P_MailNo",
                     OracleType.Number));
-                nailNoOP.Direction = ParameterDirection.Input;
-                nailNoOP.Value = mailNo;
+                mailNoOP.Direction = ParameterDirection.Input;
+                mailNoOP.Value = mailNo;
             }
             if (mailType != -1)
             {
@@ -626,11 +626,11 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.CommandType = CommandType.StoredProcedure;
             _cmdCommand.CommandText = "PKG_DMS.DBP_UPDATE_SOURCENAME";
 
-            OracleParameter transIDOP =
+            OracleParameter sourceNameOP =
             _cmdCommand.Parameters.Add(new OracleParameter("P_SOURCE_NAME",
                 OracleType.VarChar));
-            transIDOP.Direction = ParameterDirection.Input;
-            transIDOP.Value = sSourceName;
+            sourceNameOP.Direction = ParameterDirection.Input;
+            sourceNameOP.Value = sSourceName;
 
             _conConnection.Open();
             _cmdCommand.ExecuteNonQuery();
