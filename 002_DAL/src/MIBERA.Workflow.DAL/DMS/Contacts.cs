@@ -419,7 +419,7 @@ namespace Mibera.WorkFlow.DAL.DMS
         {
             connection = new OracleConnection();
             command = new OracleCommand();
-            string sendAddress = string.Empty;
+            string filteredContactIDs = string.Empty;
 
             connection.ConnectionString = connectionString;
             command.Connection = connection;
@@ -447,17 +447,17 @@ namespace Mibera.WorkFlow.DAL.DMS
                 command.ExecuteNonQuery();
                 if (command.Parameters["P_HasSpecifiedAddress"].Value != DBNull.Value)
                 {
-                    bool hasSA = Convert.ToInt32(command.Parameters["P_HasSpecifiedAddress"].Value) == 1;
-                    if (hasSA)
+                    bool hasSpecifiedAddress = Convert.ToInt32(command.Parameters["P_HasSpecifiedAddress"].Value) == 1;
+                    if (hasSpecifiedAddress)
                     {
-                        sendAddress = sendAddress + contactsIDs[i] + ",";
+                        filteredContactIDs = filteredContactIDs + contactsIDs[i] + ",";
                    }
                 }
 
             }
 
             CloseConnection();
-            return sendAddress.TrimEnd(',');
+            return filteredContactIDs.TrimEnd(',');
         }
     }
 }
