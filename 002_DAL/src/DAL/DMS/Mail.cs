@@ -896,7 +896,7 @@ namespace Mibera.WorkFlow.DAL.DMS
         {
             OracleConnection conn;
             OracleCommand cmd;
-            string strUserName;
+            string strContactName;
             conn = new OracleConnection();
             cmd = new OracleCommand();
             cmd.CommandType = CommandType.StoredProcedure;
@@ -918,11 +918,11 @@ namespace Mibera.WorkFlow.DAL.DMS
 
             cmd.ExecuteNonQuery();
 
-            strUserName = param3.Value.ToString();
+            strContactName = param3.Value.ToString();
 
             conn.Close();
 
-            return strUserName;
+            return strContactName;
 
         }
         /// <summary>
