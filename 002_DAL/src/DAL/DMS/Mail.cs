@@ -448,8 +448,6 @@ namespace Mibera.WorkFlow.DAL.DMS
 
                 for (int i = 0; i < toRecepViewArray.Count; i++)
                 {
-                    string[] recepSeparatedNamesArray;
-                    recepSeparatedNamesArray = toRecepientNames.Split(';');
                     // Add in the database
                     WFUT.AddDmsTransaction(transID, mailNo, senderUserName, toRecepViewNamesArray[i].Trim(), receivedBy,
                                                           toRecepViewNamesArray[i], "", "", sComment);
