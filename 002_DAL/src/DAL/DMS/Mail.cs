@@ -448,8 +448,6 @@ namespace Mibera.WorkFlow.DAL.DMS
 
                 for (int i = 0; i < toRecepViewArray.Count; i++)
                 {
-                    string[] recepSeparatedNamesArray;
-                    recepSeparatedNamesArray = toRecepientNames.Split(';');
                     // Add in the database
                     WFUT.AddDmsTransaction(transID, mailNo, senderUserName, toRecepViewNamesArray[i].Trim(), receivedBy,
                                                           toRecepViewNamesArray[i], "", "", sComment);
@@ -896,7 +894,7 @@ namespace Mibera.WorkFlow.DAL.DMS
         {
             OracleConnection conn;
             OracleCommand cmd;
-            string strUserName;
+            string strContactName;
             conn = new OracleConnection();
             cmd = new OracleCommand();
             cmd.CommandType = CommandType.StoredProcedure;
@@ -918,11 +916,11 @@ namespace Mibera.WorkFlow.DAL.DMS
 
             cmd.ExecuteNonQuery();
 
-            strUserName = param3.Value.ToString();
+            strContactName = param3.Value.ToString();
 
             conn.Close();
 
-            return strUserName;
+            return strContactName;
 
         }
         /// <summary>
