@@ -320,14 +320,14 @@ namespace Mibera.WorkFlow.DAL.DMS
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
 
-            String Path = String.Empty;
+            String folderNo = String.Empty;
             if (dt.Rows.Count > 0)
             {
-                Path = dt.Rows[0][0].ToString();
+                folderNo = dt.Rows[0][0].ToString();
             }
             _conConnection.Close();
 
-            return Path;
+            return folderNo;
 
 
         }
@@ -935,14 +935,14 @@ namespace Mibera.WorkFlow.DAL.DMS
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
 
-            String Path = String.Empty;
+            String noOfFiles = String.Empty;
             if (dt.Rows.Count > 0)
             {
-                Path = dt.Rows[0][0].ToString();
+                noOfFiles = dt.Rows[0][0].ToString();
             }
             _conConnection.Close();
 
-            return Path;
+            return noOfFiles;
 
 
         }
@@ -971,14 +971,14 @@ namespace Mibera.WorkFlow.DAL.DMS
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
 
-            String Path = String.Empty;
+            String noOfFiles = String.Empty;
             if (dt.Rows.Count > 0)
             {
-                Path = dt.Rows[0][0].ToString();
+                noOfFiles = dt.Rows[0][0].ToString();
             }
             _conConnection.Close();
 
-            return Path;
+            return noOfFiles;
 
 
         }
