@@ -1467,7 +1467,7 @@ namespace Mibera.WorkFlow.DAL.DMS
             string mailToDate       = arr[6]    .ToString();
             string archivedFromDate = arr[7]    .ToString();
             string archivedToDate   = arr[8]    .ToString();
-            string decription       = arr[9]    .ToString();
+            string description      = arr[9]    .ToString();
             string usrname          = arr[10]   .ToString();
             string segmentno = arr[11].ToString();
             _conConnection      = new OracleConnection();
@@ -1536,7 +1536,7 @@ namespace Mibera.WorkFlow.DAL.DMS
 
             oParam              = new OracleParameter("P_details", OracleType.VarChar);
             oParam.Direction    = ParameterDirection.Input;
-            oParam.Value        = decription;
+            oParam.Value        = description;
             _cmdCommand.Parameters.Add(oParam);
 
             oParam              = new OracleParameter("P_OrderBy", OracleType.VarChar);
