@@ -2499,7 +2499,7 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.Parameters.Add(oParam);
 
             _conConnection.Open();
-            int nRowsEffected = _cmdCommand.ExecuteNonQuery();
+            _cmdCommand.ExecuteNonQuery();
             _conConnection.Close();
         }
 
@@ -2579,7 +2579,7 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.Parameters.Add(oParam);
 
             _conConnection.Open();
-            int nRowsEffected = _cmdCommand.ExecuteNonQuery();
+            _cmdCommand.ExecuteNonQuery();
             _conConnection.Close();
         }
         #endregion
