@@ -11,7 +11,7 @@ namespace Mibera.WorkFlow.DAL.DMS
         private OracleConnection _connection;
         private string _userName = null;
         private OracleCommand _command = null;
-        private OracleDataAdapter _adpter = null;
+        private OracleDataAdapter _adapter = null;
         private OracleParameter _parameter = null;
 
         public DMSUser()
@@ -103,9 +103,9 @@ namespace Mibera.WorkFlow.DAL.DMS
                 _parameter.Direction = System.Data.ParameterDirection.Output;
                 _command.Parameters.Add(_parameter);
 
-                _adpter = new OracleDataAdapter(_command);
+                _adapter = new OracleDataAdapter(_command);
 
-                _adpter.Fill(dtbUserSignature);
+                _adapter.Fill(dtbUserSignature);
 				
                 if(dtbUserSignature.Rows.Count > 0)
 				{
@@ -122,7 +122,7 @@ namespace Mibera.WorkFlow.DAL.DMS
                 if (_connection.State == System.Data.ConnectionState.Open)
                     _connection.Close();
                 if (_command != null) _command.Dispose();
-                if (_adpter != null) _adpter.Dispose();
+                if (_adapter != null) _adapter.Dispose();
             }
             return dtbUserSignature;
         }
@@ -147,9 +147,9 @@ namespace Mibera.WorkFlow.DAL.DMS
                 _parameter.Direction = System.Data.ParameterDirection.Output;
                 _command.Parameters.Add(_parameter);
 
-                _adpter = new OracleDataAdapter(_command);
+                _adapter = new OracleDataAdapter(_command);
 
-                _adpter.Fill(dtbUserStamps);
+                _adapter.Fill(dtbUserStamps);
             }
             
             catch (Exception exc)
@@ -162,7 +162,7 @@ namespace Mibera.WorkFlow.DAL.DMS
                 if (_connection.State == System.Data.ConnectionState.Open)
                     _connection.Close();
                 if (_command != null) _command.Dispose();
-                if (_adpter != null) _adpter.Dispose();
+                if (_adapter != null) _adapter.Dispose();
             }
             return dtbUserStamps;
         }
@@ -187,9 +187,9 @@ namespace Mibera.WorkFlow.DAL.DMS
                 _parameter.Direction = System.Data.ParameterDirection.Output;
                 _command.Parameters.Add(_parameter);
 
-                _adpter = new OracleDataAdapter(_command);
+                _adapter = new OracleDataAdapter(_command);
 
-                _adpter.Fill(dtbUserStamps);
+                _adapter.Fill(dtbUserStamps);
             }
 
             catch (Exception exc)
@@ -202,7 +202,7 @@ namespace Mibera.WorkFlow.DAL.DMS
                 if (_connection.State == System.Data.ConnectionState.Open)
                     _connection.Close();
                 if (_command != null) _command.Dispose();
-                if (_adpter != null) _adpter.Dispose();
+                if (_adapter != null) _adapter.Dispose();
             }
             return dtbUserStamps;
         }
