@@ -169,7 +169,7 @@ namespace Mibera.WorkFlow.DAL.DMS
 
         public System.Data.DataTable GetUserName()
         {
-            System.Data.DataTable dtbUserStamps = new System.Data.DataTable();
+            System.Data.DataTable dtbUserName = new System.Data.DataTable();
             try
             {
                 if (_connection.State == System.Data.ConnectionState.Closed)
@@ -189,7 +189,7 @@ namespace Mibera.WorkFlow.DAL.DMS
 
                 _adapter = new OracleDataAdapter(_command);
 
-                _adapter.Fill(dtbUserStamps);
+                _adapter.Fill(dtbUserName);
             }
 
             catch (Exception exc)
@@ -204,7 +204,7 @@ namespace Mibera.WorkFlow.DAL.DMS
                 if (_command != null) _command.Dispose();
                 if (_adapter != null) _adapter.Dispose();
             }
-            return dtbUserStamps;
+            return dtbUserName;
         }
     }
 }
