@@ -114,7 +114,6 @@ namespace Mibera.WorkFlow.DAL.DMS
             }
             catch (Exception exc)
             {
-                string exp = exc.Message;
                 throw exc;
             }
             finally
@@ -154,7 +153,6 @@ namespace Mibera.WorkFlow.DAL.DMS
             
             catch (Exception exc)
             {
-                string exp = exc.Message;
                 throw exc;
             }
             finally
@@ -194,7 +192,6 @@ namespace Mibera.WorkFlow.DAL.DMS
 
             catch (Exception exc)
             {
-                string exp = exc.Message;
                 throw exc;
             }
             finally
