@@ -29,19 +29,19 @@ namespace Mibera.WorkFlow.DAL.DMS
             {
                 _cmdCommand.CommandText = "PKG_FORM.dbp_GetStamps";
 
-                OracleParameter RqstParam = new OracleParameter("P_EMP_ID", OracleType.Number);
-                RqstParam.Direction = ParameterDirection.Input;
-                RqstParam.Value = Convert.ToInt32(EmpID);
-                _cmdCommand.Parameters.Add(RqstParam);
+                OracleParameter ownerParam = new OracleParameter("P_EMP_ID", OracleType.Number);
+                ownerParam.Direction = ParameterDirection.Input;
+                ownerParam.Value = Convert.ToInt32(EmpID);
+                _cmdCommand.Parameters.Add(ownerParam);
             }
             else 
             {
                 _cmdCommand.CommandText = "PKG_FORM.dbp_GetStamps_CORE";
 
-                OracleParameter RqstParam = new OracleParameter("P_username", OracleType.VarChar);
-                RqstParam.Direction = ParameterDirection.Input;
-                RqstParam.Value = EmpID;
-                _cmdCommand.Parameters.Add(RqstParam);
+                OracleParameter ownerParam = new OracleParameter("P_username", OracleType.VarChar);
+                ownerParam.Direction = ParameterDirection.Input;
+                ownerParam.Value = EmpID;
+                _cmdCommand.Parameters.Add(ownerParam);
             }
             OracleParameter UserQuery = new OracleParameter("p_ref_cur", OracleType.Cursor);
             UserQuery.Direction = ParameterDirection.Output;
@@ -64,19 +64,19 @@ namespace Mibera.WorkFlow.DAL.DMS
             {
                 _cmdCommand.CommandText = "PKG_FORM.dbp_InsertStamp";
 
-                OracleParameter RqstParam = new OracleParameter("P_empID", OracleType.Number);
-                RqstParam.Direction = ParameterDirection.Input;
-                RqstParam.Value = empID;
-                _cmdCommand.Parameters.Add(RqstParam);
+                OracleParameter ownerParam = new OracleParameter("P_empID", OracleType.Number);
+                ownerParam.Direction = ParameterDirection.Input;
+                ownerParam.Value = empID;
+                _cmdCommand.Parameters.Add(ownerParam);
             }
             else 
             {
                 _cmdCommand.CommandText = "PKG_FORM.dbp_InsertStamp_core";
 
-                OracleParameter RqstParam = new OracleParameter("P_username", OracleType.VarChar);
-                RqstParam.Direction = ParameterDirection.Input;
-                RqstParam.Value = empID;
-                _cmdCommand.Parameters.Add(RqstParam);
+                OracleParameter ownerParam = new OracleParameter("P_username", OracleType.VarChar);
+                ownerParam.Direction = ParameterDirection.Input;
+                ownerParam.Value = empID;
+                _cmdCommand.Parameters.Add(ownerParam);
             }
 
             OracleParameter nameParam = new OracleParameter("P_stampName", OracleType.VarChar);
@@ -210,19 +210,19 @@ namespace Mibera.WorkFlow.DAL.DMS
             {
                 _cmdCommand.CommandText = "PKG_DMS.dbp_DeleteSignature";
 
-                OracleParameter RqstParam = new OracleParameter("P_EmployeeID", OracleType.Number);
-                RqstParam.Direction = ParameterDirection.Input;
-                RqstParam.Value = employeeID;
-                _cmdCommand.Parameters.Add(RqstParam);
+                OracleParameter ownerParam = new OracleParameter("P_EmployeeID", OracleType.Number);
+                ownerParam.Direction = ParameterDirection.Input;
+                ownerParam.Value = employeeID;
+                _cmdCommand.Parameters.Add(ownerParam);
             }
             else 
             {
                 _cmdCommand.CommandText = "PKG_DMS.dbp_DeleteSignature_core";
 
-                OracleParameter RqstParam = new OracleParameter("P_USERNAME", OracleType.VarChar);
-                RqstParam.Direction = ParameterDirection.Input;
-                RqstParam.Value = employeeID;
-                _cmdCommand.Parameters.Add(RqstParam);
+                OracleParameter ownerParam = new OracleParameter("P_USERNAME", OracleType.VarChar);
+                ownerParam.Direction = ParameterDirection.Input;
+                ownerParam.Value = employeeID;
+                _cmdCommand.Parameters.Add(ownerParam);
             }
 
 
