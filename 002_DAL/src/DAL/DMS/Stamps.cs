@@ -43,10 +43,10 @@ namespace Mibera.WorkFlow.DAL.DMS
                 ownerParam.Value = EmpID;
                 _cmdCommand.Parameters.Add(ownerParam);
             }
-            OracleParameter UserQuery = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            UserQuery.Direction = ParameterDirection.Output;
-            UserQuery.Value = null;
-            _cmdCommand.Parameters.Add(UserQuery);
+            OracleParameter cursorParam = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            cursorParam.Direction = ParameterDirection.Output;
+            cursorParam.Value = null;
+            _cmdCommand.Parameters.Add(cursorParam);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
@@ -124,10 +124,10 @@ namespace Mibera.WorkFlow.DAL.DMS
             serialParam.Value = serial;
             _cmdCommand.Parameters.Add(serialParam);
 
-            OracleParameter UserQuery = new OracleParameter("p_ref_cur", OracleType.Cursor);
-            UserQuery.Direction = ParameterDirection.Output;
-            UserQuery.Value = null;
-            _cmdCommand.Parameters.Add(UserQuery);
+            OracleParameter cursorParam = new OracleParameter("p_ref_cur", OracleType.Cursor);
+            cursorParam.Direction = ParameterDirection.Output;
+            cursorParam.Value = null;
+            _cmdCommand.Parameters.Add(cursorParam);
 
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
