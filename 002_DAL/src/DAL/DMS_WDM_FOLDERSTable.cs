@@ -18,12 +18,12 @@ namespace Mibera.WorkFlow.DAL.DMS
         private string _ConnectionString = DatabaseConfig.WorkflowDBConnectionString;
 
         // Declare objects
-        private object _FOLDER_NO = (object)DBNull.Value;
-        private object _FOLDER_PATH = (object)DBNull.Value;
-        private object _WDM_CAB_NO = (object)DBNull.Value;
-        private object _WDM_CAB_NO2 = (object)DBNull.Value;
-        private object _WDM_FOLDER_NO2 = (object)DBNull.Value;
-        private object _FOLDER_NAME = (object)DBNull.Value;
+        private object _FOLDER_NO = DBNull.Value;
+        private object _FOLDER_PATH = DBNull.Value;
+        private object _WDM_CAB_NO = DBNull.Value;
+        private object _WDM_CAB_NO2 = DBNull.Value;
+        private object _WDM_FOLDER_NO2 = DBNull.Value;
+        private object _FOLDER_NAME = DBNull.Value;
 
 
         // Declare OracleConnections
