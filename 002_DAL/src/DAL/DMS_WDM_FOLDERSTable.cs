@@ -110,8 +110,6 @@ namespace Mibera.WorkFlow.DAL.DMS
             _dataAdapter = new OracleDataAdapter();
 
 
-            object Pkey_value;
-            Pkey_value = _FOLDER_NO;
 
             _conConnection.ConnectionString = _ConnectionString;
 
@@ -121,7 +119,7 @@ namespace Mibera.WorkFlow.DAL.DMS
 
             OracleParameter parameter_key = new OracleParameter("P_Folder_No", OracleType.Number);
             parameter_key.Direction = ParameterDirection.Input;
-            parameter_key.Value = Pkey_value;
+            parameter_key.Value = _FOLDER_NO;
             _cmdCommand.Parameters.Add(parameter_key);
 
 
