@@ -18,12 +18,12 @@ namespace Mibera.WorkFlow.DAL.DMS
         private string _ConnectionString = DatabaseConfig.WorkflowDBConnectionString;
 
         // Declare objects
-        private object _FOLDER_NO = (object)DBNull.Value;
-        private object _FOLDER_PATH = (object)DBNull.Value;
-        private object _WDM_CAB_NO = (object)DBNull.Value;
-        private object _WDM_CAB_NO2 = (object)DBNull.Value;
-        private object _WDM_FOLDER_NO2 = (object)DBNull.Value;
-        private object _FOLDER_NAME = (object)DBNull.Value;
+        private object _FOLDER_NO = DBNull.Value;
+        private object _FOLDER_PATH = DBNull.Value;
+        private object _WDM_CAB_NO = DBNull.Value;
+        private object _WDM_CAB_NO2 = DBNull.Value;
+        private object _WDM_FOLDER_NO2 = DBNull.Value;
+        private object _FOLDER_NAME = DBNull.Value;
 
 
         // Declare OracleConnections
@@ -110,8 +110,6 @@ namespace Mibera.WorkFlow.DAL.DMS
             _dataAdapter = new OracleDataAdapter();
 
 
-            object Pkey_value;
-            Pkey_value = _FOLDER_NO;
 
             _conConnection.ConnectionString = _ConnectionString;
 
@@ -121,7 +119,7 @@ namespace Mibera.WorkFlow.DAL.DMS
 
             OracleParameter parameter_key = new OracleParameter("P_Folder_No", OracleType.Number);
             parameter_key.Direction = ParameterDirection.Input;
-            parameter_key.Value = Pkey_value;
+            parameter_key.Value = _FOLDER_NO;
             _cmdCommand.Parameters.Add(parameter_key);
 
 

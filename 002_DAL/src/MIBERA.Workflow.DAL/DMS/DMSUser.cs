@@ -11,7 +11,7 @@ namespace Mibera.WorkFlow.DAL.DMS
         private OracleConnection _connection;
         private string _userName = null;
         private OracleCommand _command = null;
-        private OracleDataAdapter _adpter = null;
+        private OracleDataAdapter _adapter = null;
         private OracleParameter _parameter = null;
 
         public DMSUser()
@@ -103,9 +103,9 @@ namespace Mibera.WorkFlow.DAL.DMS
                 _parameter.Direction = System.Data.ParameterDirection.Output;
                 _command.Parameters.Add(_parameter);
 
-                _adpter = new OracleDataAdapter(_command);
+                _adapter = new OracleDataAdapter(_command);
 
-                _adpter.Fill(dtbUserSignature);
+                _adapter.Fill(dtbUserSignature);
 				
                 if(dtbUserSignature.Rows.Count > 0)
 				{
@@ -114,7 +114,6 @@ namespace Mibera.WorkFlow.DAL.DMS
             }
             catch (Exception exc)
             {
-                string exp = exc.Message;
                 throw exc;
             }
             finally
@@ -122,7 +121,7 @@ namespace Mibera.WorkFlow.DAL.DMS
                 if (_connection.State == System.Data.ConnectionState.Open)
                     _connection.Close();
                 if (_command != null) _command.Dispose();
-                if (_adpter != null) _adpter.Dispose();
+                if (_adapter != null) _adapter.Dispose();
             }
             return dtbUserSignature;
         }
@@ -147,14 +146,13 @@ namespace Mibera.WorkFlow.DAL.DMS
                 _parameter.Direction = System.Data.ParameterDirection.Output;
                 _command.Parameters.Add(_parameter);
 
-                _adpter = new OracleDataAdapter(_command);
+                _adapter = new OracleDataAdapter(_command);
 
-                _adpter.Fill(dtbUserStamps);
+                _adapter.Fill(dtbUserStamps);
             }
             
             catch (Exception exc)
             {
-                string exp = exc.Message;
                 throw exc;
             }
             finally
@@ -162,14 +160,14 @@ namespace Mibera.WorkFlow.DAL.DMS
                 if (_connection.State == System.Data.ConnectionState.Open)
                     _connection.Close();
                 if (_command != null) _command.Dispose();
-                if (_adpter != null) _adpter.Dispose();
+                if (_adapter != null) _adapter.Dispose();
             }
             return dtbUserStamps;
         }
 
         public System.Data.DataTable GetUserName()
         {
-            System.Data.DataTable dtbUserStamps = new System.Data.DataTable();
+            System.Data.DataTable dtbUserName = new System.Data.DataTable();
             try
             {
                 if (_connection.State == System.Data.ConnectionState.Closed)
@@ -187,14 +185,13 @@ namespace Mibera.WorkFlow.DAL.DMS
                 _parameter.Direction = System.Data.ParameterDirection.Output;
                 _command.Parameters.Add(_parameter);
 
-                _adpter = new OracleDataAdapter(_command);
+                _adapter = new OracleDataAdapter(_command);
 
-                _adpter.Fill(dtbUserStamps);
+                _adapter.Fill(dtbUserName);
             }
 
             catch (Exception exc)
             {
-                string exp = exc.Message;
                 throw exc;
             }
             finally
@@ -202,9 +199,9 @@ namespace Mibera.WorkFlow.DAL.DMS
                 if (_connection.State == System.Data.ConnectionState.Open)
                     _connection.Close();
                 if (_command != null) _command.Dispose();
-                if (_adpter != null) _adpter.Dispose();
+                if (_adapter != null) _adapter.Dispose();
             }
-            return dtbUserStamps;
+            return dtbUserName;
         }
     }
 }

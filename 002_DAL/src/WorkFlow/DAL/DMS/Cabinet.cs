@@ -320,14 +320,14 @@ namespace Mibera.WorkFlow.DAL.DMS
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
 
-            String Path = String.Empty;
+            String folderNo = String.Empty;
             if (dt.Rows.Count > 0)
             {
-                Path = dt.Rows[0][0].ToString();
+                folderNo = dt.Rows[0][0].ToString();
             }
             _conConnection.Close();
 
-            return Path;
+            return folderNo;
 
 
         }
@@ -935,14 +935,14 @@ namespace Mibera.WorkFlow.DAL.DMS
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
 
-            String Path = String.Empty;
+            String noOfFiles = String.Empty;
             if (dt.Rows.Count > 0)
             {
-                Path = dt.Rows[0][0].ToString();
+                noOfFiles = dt.Rows[0][0].ToString();
             }
             _conConnection.Close();
 
-            return Path;
+            return noOfFiles;
 
 
         }
@@ -971,14 +971,14 @@ namespace Mibera.WorkFlow.DAL.DMS
             _dataAdapter.SelectCommand = _cmdCommand;
             _dataAdapter.Fill(dt);
 
-            String Path = String.Empty;
+            String noOfFiles = String.Empty;
             if (dt.Rows.Count > 0)
             {
-                Path = dt.Rows[0][0].ToString();
+                noOfFiles = dt.Rows[0][0].ToString();
             }
             _conConnection.Close();
 
-            return Path;
+            return noOfFiles;
 
 
         }
@@ -1467,7 +1467,7 @@ namespace Mibera.WorkFlow.DAL.DMS
             string mailToDate       = arr[6]    .ToString();
             string archivedFromDate = arr[7]    .ToString();
             string archivedToDate   = arr[8]    .ToString();
-            string decription       = arr[9]    .ToString();
+            string description      = arr[9]    .ToString();
             string usrname          = arr[10]   .ToString();
             string segmentno = arr[11].ToString();
             _conConnection      = new OracleConnection();
@@ -1536,7 +1536,7 @@ namespace Mibera.WorkFlow.DAL.DMS
 
             oParam              = new OracleParameter("P_details", OracleType.VarChar);
             oParam.Direction    = ParameterDirection.Input;
-            oParam.Value        = decription;
+            oParam.Value        = description;
             _cmdCommand.Parameters.Add(oParam);
 
             oParam              = new OracleParameter("P_OrderBy", OracleType.VarChar);
@@ -2499,7 +2499,7 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.Parameters.Add(oParam);
 
             _conConnection.Open();
-            int nRowsEffected = _cmdCommand.ExecuteNonQuery();
+            _cmdCommand.ExecuteNonQuery();
             _conConnection.Close();
         }
 
@@ -2579,7 +2579,7 @@ namespace Mibera.WorkFlow.DAL.DMS
             _cmdCommand.Parameters.Add(oParam);
 
             _conConnection.Open();
-            int nRowsEffected = _cmdCommand.ExecuteNonQuery();
+            _cmdCommand.ExecuteNonQuery();
             _conConnection.Close();
         }
         #endregion
